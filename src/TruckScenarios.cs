@@ -24,7 +24,7 @@ public class TruckScenarios : MonoBehaviour
     Transform coinPrefab;
     Transform goldPos;
 
-    protected virtual void CollectCoins(string coinSoundName)
+    protected virtual void CollectCoins(string coinSoundName = "")
     {
         coinPrefab = Resources.Load<Transform>("Prefabs/Coin/coin1");
         goldPos = GameObject.Find("gold").transform.Find("pos");

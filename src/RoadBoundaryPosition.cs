@@ -1,0 +1,8 @@
+namespace lt.tennis.unity.util
+{
+    public enum RoadBoundaryPosition
+    {
+        eLeft,
+        eRight,
+    }
+}

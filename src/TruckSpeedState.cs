@@ -1,0 +1,9 @@
+namespace lt.tennis.unity.util
+{
+    public enum TruckSpeedState
+    {
+        eStop,
+        eLowSpeed,
+        eHighSpeed,
+    }
+}

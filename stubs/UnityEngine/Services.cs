@@ -1,0 +1,331 @@
+// Stand-in for the Unity engine's scene manager, Resources, PlayerPrefs, Application, Debug, Screen,
+// Input and Camera, written for this project. The Host class at the end holds the few members that only
+// the host program (the example and the tests) uses.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public bool IsValid() => name != null;
+    }
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static void LoadScene(string name) => Engine.pendingScene = name;
+        public static void LoadScene(int index) => throw new NotSupportedException("scenes load by name here");
+        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
+        internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
+    }
+}
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public string text { get; }
+        public byte[] bytes { get; }
+        public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        internal TextAsset(byte[] b) { bytes = b; text = System.Text.Encoding.UTF8.GetString(b); }
+    }
+
+    public static class Resources
+    {
+        internal static readonly Dictionary<string, Action> prefabs = new Dictionary<string, Action>();
+        internal static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+        internal static readonly Dictionary<string, GameObject> builtPrefabs = new Dictionary<string, GameObject>();
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static Object Load(string path, Type type)
+        {
+            var go = LoadPrefab(path);
+            if (go != null)
+            {
+                if (type == typeof(Object) || type == typeof(GameObject)) return go;
+                return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
+            }
+            if (cache.TryGetValue((path, type), out var hit)) return hit;
+            Object result = null;
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            if (File.Exists(file + ".png") && (type == typeof(Texture2D) || type == typeof(Sprite) || type == typeof(Object)))
+            {
+                var tex = new Texture2D(2, 2);
+                tex.LoadImage(File.ReadAllBytes(file + ".png"));
+                tex.name = Path.GetFileName(path);
+                result = type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : (Object)tex;
+            }
+            else if ((type == typeof(TextAsset) || type == typeof(Object)) && new[] { ".json", ".txt", ".bytes", "" }.Any(e => File.Exists(file + e)))
+                result = new TextAsset(File.ReadAllBytes(new[] { ".json", ".txt", ".bytes", "" }.Select(e => file + e).First(File.Exists)));
+            else if (type == typeof(Sprite)) result = Sprite.Create(Texture2D.Blank(100, 100), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
+            else if (type == typeof(Texture2D)) result = Texture2D.Blank(100, 100);
+            else if (type == typeof(AudioClip)) result = new AudioClip();
+            else if (type == typeof(Font)) result = new Font();
+            if (result != null)
+            {
+                result.name = path.Split('/').Last();
+                cache[(path, type)] = result;
+            }
+            return result;
+        }
+        static GameObject LoadPrefab(string path)
+        {
+            if (builtPrefabs.TryGetValue(path, out var go) && !go.destroyed) return go;
+            if (!prefabs.TryGetValue(path, out var build)) return null;
+            var before = new HashSet<GameObject>(Host.AssetRoots);
+            Engine.buildingAsset++;
+            try { build(); }
+            finally { Engine.buildingAsset--; }
+            go = Host.AssetRoots.FirstOrDefault(g => !before.Contains(g) && g.transform.parentRef == null);
+            builtPrefabs[path] = go;
+            return go;
+        }
+        public static void UnloadUnusedAssets() { }
+    }
+
+    public static class PlayerPrefs
+    {
+        static string loadedFrom;
+        static Dictionary<string, string> values = new Dictionary<string, string>();
+        static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.txt");
+        static Dictionary<string, string> Values
+        {
+            get
+            {
+                if (loadedFrom != FilePath)
+                {
+                    loadedFrom = FilePath;
+                    values = new Dictionary<string, string>();
+                    if (File.Exists(FilePath))
+                        foreach (var line in File.ReadAllLines(FilePath))
+                        {
+                            int i = line.IndexOf('\t');
+                            if (i > 0) values[Uri.UnescapeDataString(line.Substring(0, i))] = Uri.UnescapeDataString(line.Substring(i + 1));
+                        }
+                }
+                return values;
+            }
+        }
+        static void Set(string key, string v)
+        {
+            Values[key] = v;
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllLines(FilePath, values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
+        }
+        public static void SetInt(string key, int v) => Set(key, "i" + v.ToString(CultureInfo.InvariantCulture));
+        public static void SetFloat(string key, float v) => Set(key, "f" + v.ToString("R", CultureInfo.InvariantCulture));
+        public static void SetString(string key, string v) => Set(key, "s" + v);
+        public static int GetInt(string key, int def = 0) => Values.TryGetValue(key, out var v) && v[0] == 'i' ? int.Parse(v.Substring(1), CultureInfo.InvariantCulture) : def;
+        public static float GetFloat(string key, float def = 0) => Values.TryGetValue(key, out var v) && v[0] == 'f' ? float.Parse(v.Substring(1), CultureInfo.InvariantCulture) : def;
+        public static string GetString(string key, string def = "") => Values.TryGetValue(key, out var v) && v[0] == 's' ? v.Substring(1) : def;
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) { if (Values.Remove(key)) Set("", ""); Values.Remove(""); }
+        public static void DeleteAll() { Values.Clear(); Set("", ""); Values.Remove(""); }
+        public static void Save() { }
+    }
+
+    public enum RuntimePlatform { WindowsEditor, OSXEditor, IPhonePlayer, Android, LinuxPlayer }
+    public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, French, German, Japanese, Korean, Spanish, Unknown }
+
+    public static class Application
+    {
+        public const string PersistentDataPathVariable = "UNITY_PERSISTENT_DATA_PATH";
+        public static string persistentDataPath =>
+            Environment.GetEnvironmentVariable(PersistentDataPathVariable) ??
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "construction-trucks");
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static string identifier => "com.example.constructiontrucks";
+        public static int targetFrameRate { get; set; } = 50;
+        public static SystemLanguage systemLanguage = Host.LanguageFromCulture(CultureInfo.CurrentUICulture);
+        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
+        public static void Quit() => Debug.Log("Quit");
+    }
+
+    public static class Debug
+    {
+        public static readonly List<string> lines = new List<string>();
+        public static void Log(object m) => Write(m?.ToString() ?? "Null");
+        public static void LogFormat(string f, params object[] a) => Write(string.Format(f, a));
+        public static void LogWarning(object m) => Write("warning: " + m);
+        public static void LogError(object m) => Write("error: " + m);
+        public static void LogErrorFormat(string f, params object[] a) => Write("error: " + string.Format(f, a));
+        public static void LogException(Exception e) => Write("exception: " + e);
+        public static void DrawLine(Vector3 a, Vector3 b) { }
+        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
+        static void Write(string s) { lines.Add(s); if (Host.Echo) Console.WriteLine(s); }
+    }
+
+    public static class Screen
+    {
+        public static int width => 1920;
+        public static int height => 1080;
+        public static ScreenOrientation orientation => ScreenOrientation.LandscapeLeft;
+    }
+    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public struct Touch
+    {
+        public Vector2 position { get; internal set; }
+        public Vector2 deltaPosition { get; internal set; }
+        public TouchPhase phase { get; internal set; }
+        public int fingerId => 0;
+    }
+
+    // One pointer, which is also the single touch.
+    public static class Input
+    {
+        static Vector3 hostPos, pos, lastPos;
+        static bool hostDown, down, wasDown;
+        internal static void BeginFrame() { lastPos = pos; wasDown = down; pos = hostPos; down = hostDown; }
+        internal static void Set(Vector3 screen, bool pressed) { hostPos = screen; hostDown = pressed; }
+        internal static void Release() { hostDown = down = wasDown = false; }
+        internal static bool Pressed => down;
+        internal static Vector3 Delta => pos - lastPos;
+        public static Vector3 mousePosition => pos;
+        public static bool GetMouseButton(int b) => b == 0 && down;
+        public static bool GetMouseButtonDown(int b) => b == 0 && down && !wasDown;
+        public static bool GetMouseButtonUp(int b) => b == 0 && !down && wasDown;
+        public static int touchCount => down ? 1 : 0;
+        public static bool touchSupported => true;
+        public static bool multiTouchEnabled { get; set; }
+        public static Touch GetTouch(int i) => new Touch
+        {
+            position = pos,
+            deltaPosition = pos - lastPos,
+            phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : pos == lastPos ? TouchPhase.Stationary : TouchPhase.Moved
+        };
+        public static float GetAxis(string a) => 0;
+        public static bool GetKeyDown(KeyCode k) => false;
+        public static bool GetKey(KeyCode k) => false;
+    }
+    public enum KeyCode { None, Escape, Space, Return }
+
+    public enum CameraClearFlags { Skybox, SolidColor, Depth, Nothing }
+
+    // An orthographic camera looking along +z; the screen spans 2 * orthographicSize world units high.
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5.4f;
+        public bool orthographic = true;
+        public float depth;
+        public Color backgroundColor;
+        public float fieldOfView = 60;
+        public float aspect => (float)Screen.width / Screen.height;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public static Camera main =>
+            Engine.liveObjects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled)
+            ?? Object.FindObjectOfType<Camera>();
+        float PixelsPerUnit => Screen.height / (2 * orthographicSize);
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            var c = transform.position;
+            return new Vector3(c.x + (s.x - Screen.width / 2f) / PixelsPerUnit, c.y + (s.y - Screen.height / 2f) / PixelsPerUnit, c.z + s.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 w)
+        {
+            var c = transform.position;
+            return new Vector3((w.x - c.x) * PixelsPerUnit + Screen.width / 2f, (w.y - c.y) * PixelsPerUnit + Screen.height / 2f, w.z - c.z);
+        }
+        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
+        public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
+        public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(s), Vector3.forward);
+    }
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 o, Vector3 d) { origin = o; direction = d; }
+    }
+
+    /// <summary>
+    /// For the host program only (the example and the tests): registers scenes and prefabs, runs frames
+    /// and moves the pointer. The game's scripts never call it.
+    /// </summary>
+    public static class Host
+    {
+        public static bool Echo = true;
+        internal static IEnumerable<GameObject> AssetRoots => assets.Where(g => !g.destroyed && g.isAsset);
+        static readonly List<GameObject> assets = new List<GameObject>();
+        internal static void TrackAsset(GameObject g) { if (g.isAsset) assets.Add(g); }
+
+        public static void RegisterScene(string name, Action build) => Engine.sceneBuilders[name] = build;
+        /// <summary>The builder makes one root GameObject; it is built once, on first load, as an asset.</summary>
+        public static void RegisterPrefab(string path, Action build) { Resources.prefabs[path] = build; Resources.builtPrefabs.Remove(path); }
+        /// <summary>Clears every object, coroutine, tween and timer, and the clock.</summary>
+        public static void Reset() { Engine.Reset(); assets.Clear(); Resources.builtPrefabs.Clear(); Debug.lines.Clear(); }
+        public static void LoadScene(string name) { Engine.pendingScene = name; Engine.LoadNow(); }
+        public static void Frame() => Engine.Frame();
+        public static void Run(float seconds) { int n = Mathf.RoundToInt(seconds / Time.step); for (int i = 0; i < n; i++) Engine.Frame(); }
+        public static string ActiveScene => Engine.activeScene;
+        /// <summary>Moves the pointer to a world point as the main camera shows it.</summary>
+        public static void Pointer(Vector2 world, bool pressed)
+        {
+            var cam = Camera.main;
+            Input.Set(cam != null ? cam.WorldToScreenPoint(world) : (Vector3)world, pressed);
+        }
+        public static void PointerScreen(Vector2 screen, bool pressed) => Input.Set(screen, pressed);
+        internal static SystemLanguage LanguageFromCulture(CultureInfo c) =>
+            c.Name.StartsWith("zh") ? (c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified) : SystemLanguage.English;
+    }
+}
+
+namespace UnityEngine
+{
+    public static class RectTransformUtility
+    {
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screen, Camera cam, out Vector2 local)
+        {
+            var world = cam != null ? cam.ScreenToWorldPoint(screen) : (Vector3)screen;
+            local = rect.InverseTransformPoint(world);
+            return true;
+        }
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screen, Camera cam) =>
+            UI.Graphic.Contains(rect, cam != null ? (Vector2)cam.ScreenToWorldPoint(screen) : screen);
+    }
+
+    /// <summary>A real HTTP GET through HttpClient, which honours HTTP_PROXY.</summary>
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        readonly System.Threading.Tasks.Task task;
+        public string url { get; }
+        public byte[] bytes { get; private set; } = new byte[0];
+        public string error { get; private set; }
+        public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
+        public string text => System.Text.Encoding.UTF8.GetString(bytes);
+        public bool isDone => task.IsCompleted;
+        public override bool keepWaiting => !isDone;
+        public WWW(string url)
+        {
+            this.url = url;
+            task = System.Threading.Tasks.Task.Run(async () =>
+            {
+                try
+                {
+                    using (var resp = await client.GetAsync(url))
+                    {
+                        bytes = await resp.Content.ReadAsByteArrayAsync();
+                        foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                        if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+                    }
+                }
+                catch (Exception e) { error = e.Message; }
+            });
+        }
+        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+        public void Dispose() { }
+    }
+}
