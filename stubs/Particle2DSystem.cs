@@ -8,10 +8,11 @@ using UnityEngine;
 public class Particle2DSystem : MonoBehaviour
 {
     /// <summary>
-    /// Emitter settings; changes take effect through UpdateParticles.
+    /// Emitter settings; changes take effect through UpdateParticles. A struct, so that a clone
+    /// made by Instantiate has its own copy.
     /// </summary>
     [System.Serializable]
-    public class ConfigValues
+    public struct ConfigValues
     {
         public float gravityX;
         public int maxParticles;
@@ -20,7 +21,7 @@ public class Particle2DSystem : MonoBehaviour
     /// <summary>Tint of the particles.</summary>
     public Color color = Color.white;
 
-    public ConfigValues configValues = new ConfigValues();
+    public ConfigValues configValues;
 
     /// <summary>True after Play until Stop.</summary>
     public bool isPlaying { get; private set; }

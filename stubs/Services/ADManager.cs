@@ -48,7 +48,7 @@ public class ADManager
     public void ShowNativeAd2(string placement, Rect rect)
     {
         Record("native " + placement);
-        Debug.Log("ADManager: native ad area " + rect);
+        Debug.Log("ADManager: native ad area x " + rect.x + " y " + rect.y + " width " + rect.width + " height " + rect.height);
     }
 
     public void HideNativeAd()

@@ -257,6 +257,7 @@ namespace UnityEngine
             RunStarts();
             Each("FixedUpdate");
             Physics2D.Step();
+            Canvas.FollowCamera();
             EventSystems.EventSystem.Step();
             RunStarts();
             Each("Update");
@@ -265,6 +266,7 @@ namespace UnityEngine
             DG.Tweening.TweenManager.Update(Time.deltaTime);
             animatorStep?.Invoke();
             Each("LateUpdate");
+            Canvas.FollowCamera();
             Time.time += Time.deltaTime;
             Time.unscaledTime += Time.step;
             Time.frameCount++;
@@ -286,6 +288,7 @@ namespace UnityEngine
             Console.WriteLine("[scene] " + name);
             deferring++;
             try { build(); } finally { deferring--; }
+            Canvas.FollowCamera();
             foreach (var go in liveObjects.Where(g => g.transform.parentRef == null).ToList()) Activate(go);
             SceneManagement.SceneManager.RaiseLoaded(name);
         }

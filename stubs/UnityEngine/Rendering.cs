@@ -155,8 +155,10 @@ namespace UnityEngine
         public bool loop, mute, playOnAwake;
         public float volume = 1f, pitch = 1f, time;
         bool playing;
-        public bool isPlaying => playing && enabled && gameObject.activeInHierarchy;
-        public void Play() { playing = true; time = 0; }
+        float startedAt;
+        // A clip that does not loop stops when its length has played.
+        public bool isPlaying => playing && enabled && gameObject.activeInHierarchy && (loop || clip == null || Time.time - startedAt < clip.length);
+        public void Play() { playing = true; time = 0; startedAt = Time.time; }
         public void PlayDelayed(float delay) => Play();
         public void Stop() => playing = false;
         public void Pause() => playing = false;

@@ -187,6 +187,22 @@ namespace UnityEngine
         public RenderMode renderMode = RenderMode.ScreenSpaceCamera;
         public Camera worldCamera;
         public bool overrideSorting;
+
+        // A screen-space canvas stays in front of the main camera, its 1080 pixels spanning the view.
+        internal static void FollowCamera()
+        {
+            var cam = Camera.main;
+            if (cam == null) return;
+            foreach (var go in Engine.liveObjects.ToArray())
+            {
+                var c = go.GetComponent<Canvas>();
+                if (c == null || c.renderMode == RenderMode.WorldSpace || go.transform.parent != null) continue;
+                var p = cam.transform.position;
+                go.transform.position = new Vector3(p.x, p.y, p.z + 10);
+                float s = 2 * cam.orthographicSize / Screen.height;
+                go.transform.localScale = new Vector3(s, s, s);
+            }
+        }
     }
     public class CanvasGroup : Behaviour
     {
