@@ -67,7 +67,7 @@ public class GameData
                 {
                     GameTime = 0;
                     UIManager.instance.ShowLorroFenEvalute(GameObject.Find("Canvas").transform);
-                    PlayerPrefs.SetString("EvaluteTime", System.DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss"));
+                    PlayerPrefs.SetString("EvaluteTime", System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"));
                 }
                 else
                 {

@@ -55,4 +55,68 @@ public class StartTests
         foreach (Transform t in canvas) if (t.name == "gold") golds++;
         Assert.Equal(1, golds);
     }
+
+    static void Visit()
+    {
+        Host.LoadScene("Start");
+        Host.Frame();
+    }
+
+    [Fact]
+    public void TheFourthDueVisitShowsTheRatingPromptAndAVisitWithinTheDayDoesNot()
+    {
+        World.Open("Start");
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Null(GameObject.Find("Canvas/evalute"));
+            Visit();
+        }
+        Assert.NotNull(GameObject.Find("Canvas/evalute"));
+        var saved = System.DateTime.Parse(PlayerPrefs.GetString("EvaluteTime"));
+        Assert.InRange((System.DateTime.Now - saved).TotalMinutes, -1, 1);
+        for (int i = 0; i < 4; i++)
+        {
+            Visit();
+            Assert.Null(GameObject.Find("Canvas/evalute"));
+        }
+        PlayerPrefs.SetString("EvaluteTime", System.DateTime.Now.AddDays(-2).ToString("yyyy/MM/dd HH:mm:ss"));
+        PlayerPrefs.SetInt("Evalute", 1);
+        for (int i = 0; i < 4; i++) Visit();
+        Assert.Null(GameObject.Find("Canvas/evalute"));
+    }
+
+    [Fact]
+    public void RateUsMarksTheGameRatedHidesTheLocksAndLeavingTakesTheHandlerOff()
+    {
+        World.Open("Start");
+        Assert.True(World.Find("lock").activeSelf);
+        World.Play("click btn_evalute");
+        Assert.Equal(1, PlayerPrefs.GetInt("Evalute"));
+        Assert.Null(World.Find("lock"));
+        PlayerPrefs.SetInt("Evalute", 0);
+        AnalyAdapter.getInstance().rateus();
+        Assert.Equal(0, PlayerPrefs.GetInt("Evalute"));
+        Visit();
+        World.Play("click btn_parent");
+        Host.LoadScene("startAnimation");
+        AnalyAdapter.getInstance().rateus();
+        Assert.Equal(0, PlayerPrefs.GetInt("Evalute"));
+    }
+
+    [Fact]
+    public void ParentsButtonShowsTheKeptSettingsPanelFillingTheCanvas()
+    {
+        World.Open();
+        World.Play("wait 2.1");
+        World.Play("click btn_parent");
+        var panel = GameSettingCon.instance.GetComponent<RectTransform>();
+        Assert.Same(GameObject.Find("Canvas").transform, panel.parent);
+        Assert.True(panel.gameObject.activeInHierarchy && panel.Find("normal").gameObject.activeSelf);
+        Assert.Equal(Vector3.one, panel.localScale);
+        Assert.Equal(Vector2.zero, panel.offsetMin);
+        Assert.Equal(Vector2.zero, panel.offsetMax);
+        World.Play("click btn_close");
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.Same(GameManager.instance.transform, panel.parent);
+    }
 }

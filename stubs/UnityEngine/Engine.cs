@@ -295,7 +295,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var go in liveObjects.ToList()) go.destroyed = true;
+            foreach (var go in liveObjects.Where(g => g.transform.parentRef == null).ToList()) DestroyNow(go);
             liveObjects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             pendingScene = null; activeScene = "";
             Time.time = 0; Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
