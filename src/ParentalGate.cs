@@ -7,6 +7,6 @@ using UnityEngine;
 /// </summary>
 public class ParentalGate : MonoBehaviour
 {
-    public event Action onParentAgree;
-    public event Action onParentNotAgree;
+    public Action onParentAgree;
+    public Action onParentNotAgree;
 }

@@ -295,7 +295,9 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var go in liveObjects.Where(g => g.transform.parentRef == null).ToList()) DestroyNow(go);
+            // Until none is left: an OnDestroy may make an object (e.g. AudioPlayer.Instance) while the rest go.
+            for (List<GameObject> roots; (roots = liveObjects.Where(g => g.transform.parentRef == null).ToList()).Count > 0;)
+                foreach (var go in roots) DestroyNow(go);
             liveObjects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             pendingScene = null; activeScene = "";
             Time.time = 0; Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
@@ -359,6 +361,7 @@ namespace UnityEngine
                 var nc = (Component)Activator.CreateInstance(c.GetType());
                 nc.gameObjectRef = go;
                 go.components.Add(nc);
+                nc.OnAdded();
                 if (nc is MonoBehaviour mb) Engine.behaviours.Add(mb);
                 if (c is Behaviour b) ((Behaviour)nc).enabled = b.enabled;
                 map[c] = nc;

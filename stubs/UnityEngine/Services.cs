@@ -53,6 +53,8 @@ namespace UnityEngine
                 return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
             }
             if (cache.TryGetValue((path, type), out var hit)) return hit;
+            // An untyped load finds an asset already loaded under that path, whatever its type (e.g. a Font).
+            if (type == typeof(Object) && cache.FirstOrDefault(p => p.Key.Item1 == path).Value is Object any) return any;
             Object result = null;
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             if (File.Exists(file + ".png") && (type == typeof(Texture2D) || type == typeof(Sprite) || type == typeof(Object)))
@@ -296,10 +298,20 @@ namespace UnityEngine
             UI.Graphic.Contains(rect, cam != null ? (Vector2)cam.ScreenToWorldPoint(screen) : screen);
     }
 
-    /// <summary>A real HTTP GET through HttpClient, which honours HTTP_PROXY.</summary>
+    /// <summary>A real HTTP GET through the proxy that HTTP_PROXY names, read at each request; with none set,
+    /// nothing is sent and the request fails. A coroutine yielding it resumes once it is answered (the frame
+    /// waits for the answer).</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        sealed class EnvProxy : System.Net.IWebProxy
+        {
+            internal static Uri Address => (Environment.GetEnvironmentVariable("HTTP_PROXY") ?? Environment.GetEnvironmentVariable("http_proxy")) is string p && p != ""
+                ? new Uri(p.Contains("://") ? p : "http://" + p) : null;
+            public System.Net.ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri u) => Address;
+            public bool IsBypassed(Uri u) => false;
+        }
+        static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { Proxy = new EnvProxy() }) { Timeout = TimeSpan.FromSeconds(30) };
         readonly System.Threading.Tasks.Task task;
         public string url { get; }
         public byte[] bytes { get; private set; } = new byte[0];
@@ -307,10 +319,11 @@ namespace UnityEngine
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public bool isDone => task.IsCompleted;
-        public override bool keepWaiting => !isDone;
+        public override bool keepWaiting { get { task.Wait(); return false; } }
         public WWW(string url)
         {
             this.url = url;
+            if (EnvProxy.Address == null) { error = "no HTTP_PROXY set: nothing is sent"; task = System.Threading.Tasks.Task.CompletedTask; return; }
             task = System.Threading.Tasks.Task.Run(async () =>
             {
                 try
