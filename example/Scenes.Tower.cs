@@ -22,9 +22,6 @@ public static partial class Scenes
     static partial void RegisterTower()
     {
         Host.RegisterScene("TowerScene", BuildTower);
-        // The coin belongs to the drive's prefabs; a plain one stands in while none is registered.
-        if (Resources.Load<Transform>("Prefabs/Coin/coin1") == null)
-            Host.RegisterPrefab("Prefabs/Coin/coin1", () => Kit.SpriteObj("coin1", null, 0, 0, "Image/UI/coin", 100));
     }
 
     static void BuildTower()
