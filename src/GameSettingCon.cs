@@ -33,37 +33,17 @@ public class GameSettingCon : MonoBehaviour
     /// </summary>
     public static void Create(Transform parent)
     {
-        GameObject go = NewUI("GameSetting", parent, Vector2.zero, Vector2.zero);
-        RectTransform rect = go.GetComponent<RectTransform>();
-        rect.anchorMin = Vector2.zero;
-        rect.anchorMax = Vector2.one;
-        go.AddComponent<Image>().color = new Color(0, 0, 0, 0.5f);
+        UIManager ui = UIManager.instance;
+        GameObject go = ui.NewFullScreen("GameSetting", parent, new Color(0, 0, 0, 0.5f));
         _instance = go.AddComponent<GameSettingCon>();
 
-        GameObject page = NewUI("normal", go.transform, Vector2.zero, new Vector2(1000, 700));
-        page.AddComponent<Image>().sprite = Resources.Load<Sprite>("Image/UI/setting_bg");
-        NewUI("txt_title", page.transform, new Vector2(0, 250), new Vector2(900, 150)).AddComponent<Text>().raycastTarget = false;
-
-        GameObject close = NewUI("btn_close", page.transform, new Vector2(0, -250), new Vector2(300, 120));
-        Image closeImage = close.AddComponent<Image>();
-        closeImage.sprite = Resources.Load<Sprite>("Image/UI/button");
-        Button button = close.AddComponent<Button>();
-        button.targetGraphic = closeImage;
-        button.onClick.AddListener(_instance.CloseBtnClick);
-        NewUI("text", close.transform, Vector2.zero, new Vector2(280, 100)).AddComponent<Text>().raycastTarget = false;
+        GameObject page = ui.NewUI("normal", go.transform, Vector2.zero, new Vector2(1000, 700));
+        ui.AddImage(page, "Image/UI/setting_bg", true);
+        ui.AddText(ui.NewUI("txt_title", page.transform, new Vector2(0, 250), new Vector2(900, 150)), "", 60);
+        ui.AddButton(page.transform, "btn_close", new Vector2(0, -250), "Close", _instance.CloseBtnClick);
 
         _instance.RefreshText();
         go.SetActive(false);
-    }
-
-    private static GameObject NewUI(string name, Transform parent, Vector2 position, Vector2 size)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        RectTransform rect = go.GetComponent<RectTransform>();
-        rect.SetParent(parent, false);
-        rect.anchoredPosition = position;
-        rect.sizeDelta = size;
-        return go;
     }
 
     /// <summary>
@@ -92,7 +72,6 @@ public class GameSettingCon : MonoBehaviour
 
     public void CloseBtnClick()
     {
-        AudioPlayer.Instance.PlayUIButtonSound();
         gameObject.SetActive(false);
         transform.SetParent(GameManager.instance.transform, false);
     }

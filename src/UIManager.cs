@@ -158,7 +158,7 @@ public class UIManager
         return go;
     }
 
-    private GameObject NewUI(string name, Transform parent, Vector2 position, Vector2 size)
+    public GameObject NewUI(string name, Transform parent, Vector2 position, Vector2 size)
     {
         GameObject go = new GameObject(name, typeof(RectTransform));
         RectTransform rect = go.GetComponent<RectTransform>();
@@ -168,7 +168,7 @@ public class UIManager
         return go;
     }
 
-    private GameObject NewFullScreen(string name, Transform parent, Color color)
+    public GameObject NewFullScreen(string name, Transform parent, Color color)
     {
         GameObject go = NewUI(name, parent, Vector2.zero, Vector2.zero);
         RectTransform rect = go.GetComponent<RectTransform>();
@@ -180,7 +180,7 @@ public class UIManager
         return go;
     }
 
-    private Image AddImage(GameObject go, string sprite, bool raycastTarget)
+    public Image AddImage(GameObject go, string sprite, bool raycastTarget)
     {
         Image image = go.AddComponent<Image>();
         image.sprite = Resources.Load<Sprite>(sprite);
@@ -188,7 +188,7 @@ public class UIManager
         return image;
     }
 
-    private Text AddText(GameObject go, string text, int fontSize)
+    public Text AddText(GameObject go, string text, int fontSize)
     {
         Text label = go.AddComponent<Text>();
         label.font = LanguageManager.instance.GetFont();
@@ -199,7 +199,7 @@ public class UIManager
         return label;
     }
 
-    private void AddButton(Transform parent, string name, Vector2 position, string key, UnityAction onClick)
+    public void AddButton(Transform parent, string name, Vector2 position, string key, UnityAction onClick)
     {
         GameObject go = NewUI(name, parent, position, new Vector2(300, 120));
         Button button = go.AddComponent<Button>();
