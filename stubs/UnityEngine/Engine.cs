@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop, written for this project: messages by name, activation,
-// Start, coroutines, Invoke, destroys at the end of the frame, scene loads, and the cloning behind
+// Start, coroutines, destroys at the end of the frame, scene loads, and the cloning behind
 // Instantiate. One frame is one fixed step of 0.02 s.
 using System;
 using System.Collections;
@@ -12,8 +12,6 @@ namespace UnityEngine
     public class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waiting;
         internal float resumeAt;
@@ -21,8 +19,6 @@ namespace UnityEngine
     }
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float s) { seconds = s; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -30,8 +26,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> f; public WaitUntil(Func<bool> f) { this.f = f; } public override bool keepWaiting => !f(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> f; public WaitWhile(Func<bool> f) { this.f = f; } public override bool keepWaiting => f(); }
 
     public static class Time
     {
@@ -39,10 +33,7 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - Engine.levelLoadTime;
         public static float deltaTime => step * timeScale;
-        public static float unscaledDeltaTime => step;
         public static float fixedDeltaTime { get => step; set { } }
         public static int frameCount { get; internal set; }
     }
@@ -52,8 +43,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> liveObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
-        static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
+        static readonly List<Object> destroys = new List<Object>();
         internal static int buildingAsset, deferring;
         internal static float levelLoadTime;
         internal static string pendingScene;
@@ -61,7 +51,6 @@ namespace UnityEngine
         internal static string activeScene = "";
         internal static event Action animatorStep;
 
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
 
         // ---- messages ----
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
@@ -139,7 +128,7 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void QueueDestroy(Object o, float t) { if (!(o is null)) destroys.Add((o, Time.time + t)); }
+        internal static void QueueDestroy(Object o) { if (!(o is null)) destroys.Add(o); }
         internal static void DestroyNow(Object o)
         {
             if (o is null || o.destroyed) return;
@@ -171,7 +160,6 @@ namespace UnityEngine
                 if (mb.awoken) Call(mb, "OnDestroy", null);
                 behaviours.Remove(mb);
                 foreach (var co in coroutines) if (co.owner == mb) co.stopped = true;
-                invokes.RemoveAll(i => i.owner == mb);
             }
             c.OnRemoved();
             c.destroyed = true;
@@ -180,7 +168,7 @@ namespace UnityEngine
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner, root = routine };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
@@ -220,20 +208,9 @@ namespace UnityEngine
             {
                 if (co.done) continue;
                 if (co.stopped || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
-                if (co.waiting is WaitForEndOfFrame || co.waiting is WaitForFixedUpdate) { }
                 if (Ready(co)) Advance(co);
             }
             coroutines.RemoveAll(c => c.done);
-        }
-        static void RunInvokes()
-        {
-            foreach (var inv in invokes.ToArray())
-            {
-                if (!invokes.Contains(inv) || Time.time < inv.at - 1e-4f) continue;
-                if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
-                if (inv.repeat > 0) inv.at += inv.repeat; else invokes.Remove(inv);
-                if (inv.owner.isActiveAndEnabled || inv.repeat <= 0) Call(inv.owner, inv.method, null);
-            }
         }
 
         // ---- frame ----
@@ -261,7 +238,6 @@ namespace UnityEngine
             EventSystems.EventSystem.Step();
             RunStarts();
             Each("Update");
-            RunInvokes();
             RunCoroutines();
             DG.Tweening.TweenManager.Update(Time.deltaTime);
             animatorStep?.Invoke();
@@ -270,8 +246,9 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.unscaledTime += Time.step;
             Time.frameCount++;
-            foreach (var d in destroys.ToArray())
-                if (Time.time >= d.at - 1e-4f) { destroys.Remove(d); DestroyNow(d.obj); }
+            var due = destroys.ToArray();
+            destroys.RemoveRange(0, due.Length);
+            foreach (var d in due) DestroyNow(d);
             if (pendingScene != null) LoadNow();
         }
 
@@ -281,7 +258,7 @@ namespace UnityEngine
             var name = pendingScene;
             pendingScene = null;
             foreach (var go in liveObjects.Where(g => g.transform.parentRef == null && !g.keep).ToList()) DestroyNow(go);
-            destroys.RemoveAll(d => d.obj.destroyed);
+            destroys.RemoveAll(d => d.destroyed);
             if (!sceneBuilders.TryGetValue(name, out var build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded"); return; }
             activeScene = name;
             levelLoadTime = Time.time;
@@ -290,7 +267,6 @@ namespace UnityEngine
             try { build(); } finally { deferring--; }
             Canvas.FollowCamera();
             foreach (var go in liveObjects.Where(g => g.transform.parentRef == null).ToList()) Activate(go);
-            SceneManagement.SceneManager.RaiseLoaded(name);
         }
 
         internal static void Reset()
@@ -298,7 +274,7 @@ namespace UnityEngine
             // Until none is left: an OnDestroy may make an object (e.g. AudioPlayer.Instance) while the rest go.
             for (List<GameObject> roots; (roots = liveObjects.Where(g => g.transform.parentRef == null).ToList()).Count > 0;)
                 foreach (var go in roots) DestroyNow(go);
-            liveObjects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
+            liveObjects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear();
             pendingScene = null; activeScene = "";
             Time.time = 0; Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
             DG.Tweening.TweenManager.KillAll();

@@ -8,44 +8,20 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
         public float gravityScale = 1f;
         public float mass = 1f;
-        public float drag, angularDrag;
-        public bool isKinematic, simulated = true, freezeRotation;
-        public RigidbodyType2D bodyType;
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
-        public void MovePosition(Vector2 p) => position = p;
-        public void Sleep() { velocity = Vector2.zero; }
-        public void WakeUp() { }
+        public bool isKinematic;
+        // A force acts over one physics step.
+        public void AddForce(Vector2 force) => velocity += force / mass * Time.fixedDeltaTime;
     }
 
-    public struct JointMotor2D
-    {
-        public float motorSpeed;
-        public float maxMotorTorque;
-    }
-
-    public class Joint2D : Behaviour
-    {
-        public Rigidbody2D connectedBody;
-        public bool enableCollision;
-    }
-
-    public class WheelJoint2D : Joint2D
+    public class WheelJoint2D : Behaviour
     {
         public bool useMotor;
-        public JointMotor2D motor;
-        public Vector2 anchor, connectedAnchor;
     }
 
     public class Collider2D : Behaviour
@@ -88,7 +64,6 @@ namespace UnityEngine
             }
             return !first || Vector2.Distance(cs[0], p) < 1e-5f;
         }
-        public bool IsTouching(Collider2D other) => Physics2D.Overlaps(this, other);
     }
 
     public class BoxCollider2D : Collider2D
@@ -104,11 +79,6 @@ namespace UnityEngine
         internal override Vector2 Size => size;
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        internal override Vector2 Size => new Vector2(radius * 2, radius * 2);
-    }
 
     public class Collision2D
     {
@@ -118,7 +88,6 @@ namespace UnityEngine
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public string name => collider.name;
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit2D
@@ -145,8 +114,6 @@ namespace UnityEngine
             layers.Add(name);
             return layers.Count - 1;
         }
-        public static string LayerToName(int layer) => layer < layers.Count ? layers[layer] : "";
-        public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
     }
 
     public static class Physics2D
@@ -154,7 +121,6 @@ namespace UnityEngine
         public static Vector2 gravity = Vector2.zero;
         public static bool queriesHitTriggers = true;
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
@@ -212,7 +178,7 @@ namespace UnityEngine
         {
             float dt = Time.fixedDeltaTime * Time.timeScale;
             foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>())
-                if (rb.simulated && rb.velocity != Vector2.zero) rb.transform.position += (Vector3)(rb.velocity * dt);
+                if (rb.velocity != Vector2.zero) rb.transform.position += (Vector3)(rb.velocity * dt);
 
             Collider2D.all.RemoveAll(c => c.destroyed);
             var live = Collider2D.all.Where(c => c.Live).ToList();

@@ -10,15 +10,11 @@ using StbImageSharp;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB = 3, RGBA = 4 }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum FilterMode { Point, Bilinear, Trilinear }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-        public FilterMode filterMode = FilterMode.Bilinear;
     }
 
     public class Texture2D : Texture
@@ -44,30 +40,15 @@ namespace UnityEngine
             x = Wrap(x, width); y = Wrap(y, height);
             return y * width + x;
         }
-        int Wrap(int v, int n)
-        {
-            switch (wrapMode)
-            {
-                case TextureWrapMode.Clamp: return v < 0 ? 0 : v >= n ? n - 1 : v;
-                case TextureWrapMode.Mirror:
-                    int p = ((v % (2 * n)) + 2 * n) % (2 * n);
-                    return p < n ? p : 2 * n - 1 - p;
-                default: return ((v % n) + n) % n;
-            }
-        }
+        // Pixels outside the texture are read and written as the texture repeats (Unity's default wrap mode).
+        static int Wrap(int v, int n) => ((v % n) + n) % n;
         public Color GetPixel(int x, int y) => pixels[Index(x, y)];
         public void SetPixel(int x, int y, Color c) { if (width > 0 && height > 0) pixels[Index(x, y)] = c; }
         public Color32[] GetPixels32() => (Color32[])pixels.Clone();
-        public Color[] GetPixels() => pixels.Select(p => (Color)p).ToArray();
         public void SetPixels32(Color32[] p)
         {
             if (p.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
             pixels = (Color32[])p.Clone();
-        }
-        public void SetPixels(Color[] p)
-        {
-            if (p.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
-            pixels = p.Select(c => (Color32)c).ToArray();
         }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
@@ -98,7 +79,6 @@ namespace UnityEngine
         public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
         public static Sprite Create(Texture2D tex, Rect rect, Vector2 pivot) => Create(tex, rect, pivot, 100);
         public static Sprite Create(Texture2D tex, Rect rect, Vector2 pivot, float ppu) =>
             new Sprite { texture = tex, rect = rect, pivot = pivot, pixelsPerUnit = ppu, name = tex?.name ?? "" };
@@ -114,35 +94,18 @@ namespace UnityEngine
         public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y;
     }
 
-    public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
-    public class Material : Object
-    {
-        public Color color = Color.white;
-        public Shader shader;
-        public Texture mainTexture;
-        public Material(Shader s) { shader = s; }
-        public Material(Material m) { color = m.color; shader = m.shader; mainTexture = m.mainTexture; }
-    }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public Material material = new Material((Shader)null);
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.one);
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class AudioClip : Object
     {
@@ -153,59 +116,32 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop, mute, playOnAwake;
-        public float volume = 1f, pitch = 1f, time;
+        public float volume = 1f;
         bool playing;
         float startedAt;
         // A clip that does not loop stops when its length has played.
         public bool isPlaying => playing && enabled && gameObject.activeInHierarchy && (loop || clip == null || Time.time - startedAt < clip.length);
-        public void Play() { playing = true; time = 0; startedAt = Time.time; }
+        public void Play() { playing = true; startedAt = Time.time; }
         public void PlayDelayed(float delay) => Play();
         public void Stop() => playing = false;
-        public void Pause() => playing = false;
-        public void UnPause() => playing = clip != null;
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float v) { }
     }
 
     public class Font : Object
     {
-        public static Font CreateDynamicFontFromOSFont(string name, int size) => new Font { name = name };
     }
 
     public class ParticleSystem : Component
     {
         bool playing;
         public bool isPlaying => playing;
-        public bool isStopped => !playing;
         public void Play() => playing = true;
-        public void Play(bool withChildren) => playing = true;
         public void Stop() => playing = false;
-        public void Stop(bool withChildren) => playing = false;
-        public void Clear() { }
-        public void Pause() => playing = false;
-        public MainModule main => new MainModule(this);
-        internal Color startColorValue = Color.white;
-        public struct MainModule
-        {
-            readonly ParticleSystem ps;
-            internal MainModule(ParticleSystem p) { ps = p; }
-            public MinMaxGradient startColor { get => ps.startColorValue; set => ps.startColorValue = value.color; }
-        }
-        public struct MinMaxGradient
-        {
-            public Color color;
-            public MinMaxGradient(Color c) { color = c; }
-            public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c);
-        }
     }
 
     public sealed class AnimationEvent
     {
         public string functionName = "";
         public string stringParameter = "";
-        public float floatParameter;
-        public int intParameter;
-        public Object objectReferenceParameter;
         public float time;
     }
 
@@ -213,7 +149,6 @@ namespace UnityEngine
     {
         public float length = 1f;
         public bool isLooping;
-        public float frameRate = 60;
         internal readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
         public AnimationEvent[] events { get => eventList.ToArray(); set { eventList.Clear(); eventList.AddRange(value); } }
         public void AddEvent(AnimationEvent e) => eventList.Add(e);
@@ -237,8 +172,6 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public bool loop { get; internal set; }
-        public bool IsName(string n) => stateName == n;
-        public int shortNameHash => Animator.StringToHash(stateName ?? "");
     }
 
     public class Animator : Behaviour
@@ -256,7 +189,6 @@ namespace UnityEngine
         public Animator() { }
 
         public string CurrentState => state;
-        public static int StringToHash(string n) => n.GetHashCode();
         public void Play(string name) => Play(name, -1, 0);
         public void Play(string name, int layer) => Play(name, layer, 0);
         public void Play(string name, int layer, float normalizedTime)
@@ -268,9 +200,6 @@ namespace UnityEngine
         }
         public void CrossFade(string name, float t) => Play(name);
         public void CrossFade(string name, float t, int layer) => Play(name);
-        public void SetTrigger(string n) { }
-        public void SetBool(string n, bool v) { }
-        public void SetInteger(string n, int v) { }
         public void SetFloat(string n, float v) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo
         {

@@ -9,20 +9,9 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool IsValid() => name != null;
-    }
-    public enum LoadSceneMode { Single, Additive }
-
     public static class SceneManager
     {
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static void LoadScene(string name) => Engine.pendingScene = name;
-        public static void LoadScene(int index) => throw new NotSupportedException("scenes load by name here");
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
-        internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
     }
 }
 
@@ -32,7 +21,6 @@ namespace UnityEngine
     {
         public string text { get; }
         public byte[] bytes { get; }
-        public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] b) { bytes = b; text = System.Text.Encoding.UTF8.GetString(b); }
     }
 
@@ -89,7 +77,6 @@ namespace UnityEngine
             builtPrefabs[path] = go;
             return go;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class PlayerPrefs
@@ -125,16 +112,12 @@ namespace UnityEngine
         public static void SetFloat(string key, float v) => Set(key, "f" + v.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string v) => Set(key, "s" + v);
         public static int GetInt(string key, int def = 0) => Values.TryGetValue(key, out var v) && v[0] == 'i' ? int.Parse(v.Substring(1), CultureInfo.InvariantCulture) : def;
-        public static float GetFloat(string key, float def = 0) => Values.TryGetValue(key, out var v) && v[0] == 'f' ? float.Parse(v.Substring(1), CultureInfo.InvariantCulture) : def;
         public static string GetString(string key, string def = "") => Values.TryGetValue(key, out var v) && v[0] == 's' ? v.Substring(1) : def;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Set("", ""); Values.Remove(""); }
-        public static void DeleteAll() { Values.Clear(); Set("", ""); Values.Remove(""); }
-        public static void Save() { }
     }
 
-    public enum RuntimePlatform { WindowsEditor, OSXEditor, IPhonePlayer, Android, LinuxPlayer }
-    public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, French, German, Japanese, Korean, Spanish, Unknown }
+    public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English }
 
     public static class Application
     {
@@ -142,16 +125,9 @@ namespace UnityEngine
         public static string persistentDataPath =>
             Environment.GetEnvironmentVariable(PersistentDataPathVariable) ??
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "construction-trucks");
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static string identifier => "com.example.constructiontrucks";
-        public static int targetFrameRate { get; set; } = 50;
         public static SystemLanguage systemLanguage = Host.LanguageFromCulture(CultureInfo.CurrentUICulture);
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
-        public static void Quit() => Debug.Log("Quit");
     }
 
     public static class Debug
@@ -161,10 +137,7 @@ namespace UnityEngine
         public static void LogFormat(string f, params object[] a) => Write(string.Format(f, a));
         public static void LogWarning(object m) => Write("warning: " + m);
         public static void LogError(object m) => Write("error: " + m);
-        public static void LogErrorFormat(string f, params object[] a) => Write("error: " + string.Format(f, a));
         public static void LogException(Exception e) => Write("exception: " + e);
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
         static void Write(string s) { lines.Add(s); if (Host.Echo) Console.WriteLine(s); }
     }
 
@@ -172,61 +145,27 @@ namespace UnityEngine
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static ScreenOrientation orientation => ScreenOrientation.LandscapeLeft;
-    }
-    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
-    {
-        public Vector2 position { get; internal set; }
-        public Vector2 deltaPosition { get; internal set; }
-        public TouchPhase phase { get; internal set; }
-        public int fingerId => 0;
     }
 
     // One pointer, which is also the single touch.
     public static class Input
     {
-        static Vector3 hostPos, pos, lastPos;
+        static Vector3 hostPos, pos;
         static bool hostDown, down, wasDown;
-        internal static void BeginFrame() { lastPos = pos; wasDown = down; pos = hostPos; down = hostDown; }
+        internal static void BeginFrame() { wasDown = down; pos = hostPos; down = hostDown; }
         internal static void Set(Vector3 screen, bool pressed) { hostPos = screen; hostDown = pressed; }
         internal static void Release() { hostDown = down = wasDown = false; }
-        internal static bool Pressed => down;
-        internal static Vector3 Delta => pos - lastPos;
         public static Vector3 mousePosition => pos;
         public static bool GetMouseButton(int b) => b == 0 && down;
         public static bool GetMouseButtonDown(int b) => b == 0 && down && !wasDown;
         public static bool GetMouseButtonUp(int b) => b == 0 && !down && wasDown;
         public static int touchCount => down ? 1 : 0;
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; }
-        public static Touch GetTouch(int i) => new Touch
-        {
-            position = pos,
-            deltaPosition = pos - lastPos,
-            phase = !wasDown ? TouchPhase.Began : !down ? TouchPhase.Ended : pos == lastPos ? TouchPhase.Stationary : TouchPhase.Moved
-        };
-        public static float GetAxis(string a) => 0;
-        public static bool GetKeyDown(KeyCode k) => false;
-        public static bool GetKey(KeyCode k) => false;
     }
-    public enum KeyCode { None, Escape, Space, Return }
-
-    public enum CameraClearFlags { Skybox, SolidColor, Depth, Nothing }
 
     // An orthographic camera looking along +z; the screen spans 2 * orthographicSize world units high.
     public class Camera : Behaviour
     {
         public float orthographicSize = 5.4f;
-        public bool orthographic = true;
-        public float depth;
-        public Color backgroundColor;
-        public float fieldOfView = 60;
-        public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         public static Camera main =>
             Engine.liveObjects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled)
             ?? Object.FindObjectOfType<Camera>();
@@ -241,15 +180,6 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3((w.x - c.x) * PixelsPerUnit + Screen.width / 2f, (w.y - c.y) * PixelsPerUnit + Screen.height / 2f, w.z - c.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
-        public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(s), Vector3.forward);
-    }
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 o, Vector3 d) { origin = o; direction = d; }
     }
 
     /// <summary>
@@ -278,7 +208,6 @@ namespace UnityEngine
             var cam = Camera.main;
             Input.Set(cam != null ? cam.WorldToScreenPoint(world) : (Vector3)world, pressed);
         }
-        public static void PointerScreen(Vector2 screen, bool pressed) => Input.Set(screen, pressed);
         internal static SystemLanguage LanguageFromCulture(CultureInfo c) =>
             c.Name.StartsWith("zh") ? (c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified) : SystemLanguage.English;
     }
@@ -294,8 +223,6 @@ namespace UnityEngine
             local = rect.InverseTransformPoint(world);
             return true;
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screen, Camera cam) =>
-            UI.Graphic.Contains(rect, cam != null ? (Vector2)cam.ScreenToWorldPoint(screen) : screen);
     }
 
     /// <summary>A real HTTP GET through the proxy that HTTP_PROXY names, read at each request; with none set,

@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         /// <summary>For the host's scene builders: a call saved with the scene, as the editor wires one;
         /// Instantiate points its target at the clone.</summary>
         public void AddPersistentListener(Object target, string method, object argument = null) => persistent.Add((target, method, argument));
-        public int GetPersistentEventCount() => persistent.Count;
         internal UnityEventBase CloneWith(Dictionary<Object, Object> map)
         {
             var c = (UnityEventBase)Activator.CreateInstance(GetType());
@@ -66,37 +65,25 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData e); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData e); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData e); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData e); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData e); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData e); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData e); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData e); }
+    public interface IDragHandler { void OnDrag(PointerEventData e); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData e); }
 
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position, pressPosition, delta;
-        public GameObject pointerPress, pointerDrag, pointerEnter;
+        public GameObject pointerPress, pointerDrag;
         public bool dragging, eligibleForClick;
-        public InputButton button => InputButton.Left;
-        public int pointerId => -1;
-        public enum InputButton { Left, Right, Middle }
-        public PointerEventData(EventSystem es) { }
     }
 
     public class UIBehaviour : MonoBehaviour
     {
-        public bool IsActive() => isActiveAndEnabled;
     }
 
     public class EventSystem : UIBehaviour
     {
-        public int pixelDragThreshold = 10;
+        const float DragThreshold = 10;
         static EventSystem instance;
         public static EventSystem current
         {
@@ -107,16 +94,14 @@ namespace UnityEngine.EventSystems
             }
         }
         public bool IsPointerOverGameObject() => UI.Graphic.Topmost(Input.mousePosition) != null;
-        public bool IsPointerOverGameObject(int id) => IsPointerOverGameObject();
 
         static PointerEventData data;
-        static GameObject pressTarget;
 
-        static T Handler<T>(GameObject go) where T : class
+        // The nearest object, from go up through its parents, with an enabled handler of that kind.
+        static GameObject HandlerObject<T>(GameObject go) where T : class
         {
             for (var t = go?.transform; t != null; t = t.parent)
-                foreach (var c in t.gameObject.components)
-                    if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) return t.gameObject.GetComponents<T>().Length > 0 ? h : null;
+                if (t.gameObject.components.Any(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled))) return t.gameObject;
             return null;
         }
         static void Each<T>(GameObject go, Action<T> act)
@@ -125,54 +110,44 @@ namespace UnityEngine.EventSystems
             foreach (var c in go.components.ToArray())
                 if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) act(h);
         }
-        static GameObject HandlerObject<T>(GameObject go) where T : class => (Handler<T>(go) as Component)?.gameObject;
 
-        // One step of the pointer over the UI, run each frame before Update.
+        // One step of the pointer over the UI, run each frame before Update. A drag that begins on another
+        // object than the one pressed cancels the click, as a Button inside a scrolled list does.
         internal static void Step()
         {
             Vector2 pos = Input.mousePosition;
             if (Input.GetMouseButtonDown(0))
             {
-                var hit = UI.Graphic.Topmost(pos);
-                data = new PointerEventData(null) { position = pos, pressPosition = pos, eligibleForClick = true };
-                pressTarget = hit?.gameObject;
-                if (pressTarget == null) return;
-                data.pointerPress = HandlerObject<IPointerDownHandler>(pressTarget) ?? HandlerObject<IPointerClickHandler>(pressTarget);
-                Each<IPointerDownHandler>(HandlerObject<IPointerDownHandler>(pressTarget), h => h.OnPointerDown(data));
-                data.pointerDrag = HandlerObject<IDragHandler>(pressTarget);
-                Each<IInitializePotentialDragHandler>(data.pointerDrag, h => h.OnInitializePotentialDrag(data));
+                var pressed = UI.Graphic.Topmost(pos)?.gameObject;
+                data = pressed == null ? null : new PointerEventData
+                {
+                    position = pos, pressPosition = pos, eligibleForClick = true,
+                    pointerPress = HandlerObject<IPointerClickHandler>(pressed), pointerDrag = HandlerObject<IDragHandler>(pressed)
+                };
                 return;
             }
-            if (data == null || pressTarget == null) return;
+            if (data == null) return;
             data.delta = pos - data.position;
             data.position = pos;
             if (Input.GetMouseButton(0))
             {
                 if (data.pointerDrag == null) return;
-                if (!data.dragging && (pos - data.pressPosition).magnitude >= current.pixelDragThreshold)
+                if (!data.dragging && (pos - data.pressPosition).magnitude >= DragThreshold)
                 {
                     data.dragging = true;
                     Each<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
-                    if (data.pointerPress != data.pointerDrag)
-                    {
-                        Each<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
-                        data.eligibleForClick = false;
-                        data.pointerPress = null;
-                    }
+                    if (data.pointerPress != data.pointerDrag) data.eligibleForClick = false;
                 }
                 if (data.dragging && data.delta != Vector2.zero) Each<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
                 return;
             }
             if (Input.GetMouseButtonUp(0))
             {
-                Each<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
-                var over = UI.Graphic.Topmost(pos)?.gameObject;
-                var clickTarget = HandlerObject<IPointerClickHandler>(over);
-                if (data.eligibleForClick && clickTarget != null && clickTarget == HandlerObject<IPointerClickHandler>(pressTarget))
+                var clickTarget = HandlerObject<IPointerClickHandler>(UI.Graphic.Topmost(pos)?.gameObject);
+                if (data.eligibleForClick && clickTarget != null && clickTarget == data.pointerPress)
                     Each<IPointerClickHandler>(clickTarget, h => h.OnPointerClick(data));
                 if (data.dragging) Each<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
                 data = null;
-                pressTarget = null;
             }
         }
     }
@@ -180,15 +155,11 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
         public int sortingOrder;
-        public RenderMode renderMode = RenderMode.ScreenSpaceCamera;
-        public Camera worldCamera;
-        public bool overrideSorting;
 
-        // A screen-space canvas stays in front of the main camera, its 1080 pixels spanning the view.
+        // A canvas stays in front of the main camera, its 1080 pixels spanning the view.
         internal static void FollowCamera()
         {
             var cam = Camera.main;
@@ -196,18 +167,13 @@ namespace UnityEngine
             foreach (var go in Engine.liveObjects.ToArray())
             {
                 var c = go.GetComponent<Canvas>();
-                if (c == null || c.renderMode == RenderMode.WorldSpace || go.transform.parent != null) continue;
+                if (c == null || go.transform.parent != null) continue;
                 var p = cam.transform.position;
                 go.transform.position = new Vector3(p.x, p.y, p.z + 10);
                 float s = 2 * cam.orthographicSize / Screen.height;
                 go.transform.localScale = new Vector3(s, s, s);
             }
         }
-    }
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
     }
 }
 
@@ -217,10 +183,8 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public Material material;
         public RectTransform rectTransform => transform as RectTransform;
         public virtual void SetNativeSize() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color.a = alpha;
 
         // Pointer hits are tested against each graphic's world rectangle; the last drawn (later in the
         // hierarchy, higher Canvas sortingOrder) is the topmost.
@@ -238,7 +202,6 @@ namespace UnityEngine.UI
                     if (!go.activeInHierarchy) continue;
                     var g = go.GetComponent<Graphic>();
                     if (g == null || !g.enabled || !g.raycastTarget || !(go.transform is RectTransform rt)) continue;
-                    if (go.GetComponentsInParent<CanvasGroup>().Any(c => !c.blocksRaycasts)) continue;
                     if (!Contains(rt, world)) continue;
                     var canvas = go.GetComponentInParent<Canvas>();
                     var key = (canvas != null ? canvas.sortingOrder : 0, order);
@@ -254,30 +217,23 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
-        public Type type;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
         public override void SetNativeSize()
         {
             if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture;
         public Rect uvRect = new Rect(0, 0, 1, 1);
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
         public Font font;
@@ -285,38 +241,20 @@ namespace UnityEngine.UI
         public TextAnchor alignment;
     }
 
-    public class Selectable : UIBehaviour
+    public class Button : UIBehaviour, IPointerClickHandler
     {
-        public bool interactable = true;
         public Graphic targetGraphic;
         public Image image => targetGraphic as Image ?? GetComponent<Image>();
-    }
-
-    public class Button : Selectable, IPointerClickHandler
-    {
         public class ButtonClickedEvent : Events.UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public void OnPointerClick(PointerEventData e) { if (interactable) onClick.Invoke(); }
+        public void OnPointerClick(PointerEventData e) => onClick.Invoke();
     }
-
-    public class Toggle : Selectable, IPointerClickHandler
-    {
-        public bool isOn;
-        public class ToggleEvent : Events.UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public void OnPointerClick(PointerEventData e) { if (interactable) { isOn = !isOn; onValueChanged.Invoke(isOn); } }
-    }
-
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-    public class RectMask2D : UIBehaviour { }
 
     /// <summary>Drags move the content along the allowed axes; no inertia or elastic edges.</summary>
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public RectTransform content;
-        public RectTransform viewport;
-        public bool horizontal = true, vertical = true, inertia;
-        public Vector2 velocity;
+        public bool horizontal = true, vertical = true;
         public void OnBeginDrag(PointerEventData e) { }
         public void OnEndDrag(PointerEventData e) { }
         public void OnDrag(PointerEventData e)
@@ -331,7 +269,6 @@ namespace UnityEngine.UI
             if (vertical) p.y += d.y;
             content.anchoredPosition = p;
         }
-        public void StopMovement() => velocity = Vector2.zero;
     }
 
     public class RectOffset
@@ -373,8 +310,4 @@ namespace UnityEngine.UI
             }
         }
     }
-    public class HorizontalLayoutGroup : LayoutGroup { public float spacing; }
-    public class VerticalLayoutGroup : LayoutGroup { public float spacing; }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution = new Vector2(1920, 1080); }
 }
