@@ -97,7 +97,6 @@ public class StartTests
         AnalyAdapter.getInstance().rateus();
         Assert.Equal(0, PlayerPrefs.GetInt("Evalute"));
         Visit();
-        World.Play("click btn_parent");
         Host.LoadScene("startAnimation");
         AnalyAdapter.getInstance().rateus();
         Assert.Equal(0, PlayerPrefs.GetInt("Evalute"));
