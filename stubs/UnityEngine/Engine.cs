@@ -30,12 +30,8 @@ namespace UnityEngine
     public static class Time
     {
         public const float step = 0.02f;
-        public static float timeScale = 1f;
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float deltaTime => step * timeScale;
-        public static float fixedDeltaTime { get => step; set { } }
-        public static int frameCount { get; internal set; }
+        public static float deltaTime => step;
     }
 
     internal static class Engine
@@ -45,12 +41,10 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> destroys = new List<Object>();
         internal static int buildingAsset, deferring;
-        internal static float levelLoadTime;
         internal static string pendingScene;
         internal static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         internal static string activeScene = "";
         internal static event Action animatorStep;
-
 
         // ---- messages ----
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
@@ -81,7 +75,7 @@ namespace UnityEngine
             {
                 if (c.destroyed || !(c is MonoBehaviour mb)) continue;
                 if (!evenDisabled && !mb.enabled) continue;
-                if (Find(c.GetType(), name) != null) Call(c, name, arg);
+                Call(c, name, arg);
             }
         }
 
@@ -244,8 +238,6 @@ namespace UnityEngine
             Each("LateUpdate");
             Canvas.FollowCamera();
             Time.time += Time.deltaTime;
-            Time.unscaledTime += Time.step;
-            Time.frameCount++;
             var due = destroys.ToArray();
             destroys.RemoveRange(0, due.Length);
             foreach (var d in due) DestroyNow(d);
@@ -261,8 +253,7 @@ namespace UnityEngine
             destroys.RemoveAll(d => d.destroyed);
             if (!sceneBuilders.TryGetValue(name, out var build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded"); return; }
             activeScene = name;
-            levelLoadTime = Time.time;
-            Console.WriteLine("[scene] " + name);
+            if (Host.Echo) Console.WriteLine("[scene] " + name);
             deferring++;
             try { build(); } finally { deferring--; }
             Canvas.FollowCamera();
@@ -276,7 +267,7 @@ namespace UnityEngine
                 foreach (var go in roots) DestroyNow(go);
             liveObjects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear();
             pendingScene = null; activeScene = "";
-            Time.time = 0; Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
+            Time.time = 0;
             DG.Tweening.TweenManager.KillAll();
             Resources.cache.Clear();
             Input.Release();

@@ -16,7 +16,7 @@ namespace UnityEngine
         public float mass = 1f;
         public bool isKinematic;
         // A force acts over one physics step.
-        public void AddForce(Vector2 force) => velocity += force / mass * Time.fixedDeltaTime;
+        public void AddForce(Vector2 force) => velocity += force / mass * Time.deltaTime;
     }
 
     public class WheelJoint2D : Behaviour
@@ -176,7 +176,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            float dt = Time.fixedDeltaTime * Time.timeScale;
+            float dt = Time.deltaTime;
             foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>())
                 if (rb.velocity != Vector2.zero) rb.transform.position += (Vector3)(rb.velocity * dt);
 
