@@ -28,7 +28,8 @@ public class AnimationEventUtil : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Events are added only once, here. Each run adds another event per clip.
+        // Events are added here; a clip that already has its end event (shared by another
+        // instance, or from an earlier run of the level) gets no second one.
         AddAnimationEndEvents();
     }
 
@@ -45,19 +46,19 @@ public class AnimationEventUtil : MonoBehaviour
         foreach (Armature armature in amatures)
         {
             Animator ator = armature.animator;
-            // If there is no animator or controller, no events are attached and OnAnimationEnd
-            // never fires.
+            // An armature with no animator, controller or clips gets no events; the others still
+            // do.
             if (null == ator || null == ator.runtimeAnimatorController)
-                return;
+                continue;
 
             RuntimeAnimatorController rac = ator.runtimeAnimatorController;
             AnimationClip[] acs = rac.animationClips;
             if (acs == null || acs.Length == 0)
-                return;
+                continue;
 
             foreach (AnimationClip ac in rac.animationClips)
             {
-                if (null != ac)
+                if (null != ac && !System.Array.Exists(ac.events, e => e.functionName == "OnAnimationEnd"))
                 {
                     AnimationEvent _ae = new AnimationEvent();
                     // Example: a 1.5 s clip with a delta of 0.1 gets its event at 1.6 s.
@@ -92,7 +93,7 @@ public class AnimationEventUtil : MonoBehaviour
 
         foreach (AnimationClip ac in rac.animationClips)
         {
-            if (null != ac)
+            if (null != ac && !System.Array.Exists(ac.events, e => e.functionName == "OnAnimationEnd"))
             {
                 AnimationEvent _ae = new AnimationEvent();
                 _ae.time = ac.length + animationLenthDelta;

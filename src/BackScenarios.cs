@@ -102,9 +102,8 @@ public class BackScenarios : TruckScenarios
                         
                         driveScene.GetTruck().Find("Armature/slots/case_2").gameObject.SetActive(true);
                         boxesBesideTruck[0].parent = driveScene.GetTruck().Find("Armature/slots/case_2");
-                        // This activates the slot again, not the box; the box is shown when the
-                        // animation ends.
-                        boxesBesideTruck[0].parent.gameObject.SetActive(true);
+                        // The box is hidden while the arm animation plays and shown when it ends.
+                        boxesBesideTruck[0].gameObject.SetActive(false);
                         boxesBesideTruck[0].localPosition = new Vector3(0.268f, 0.423f, -0.001f);
                         driveScene.GetTruck().GetComponentInChildren<Bones2D.Armature>().animator.Play("gray_t");
                     }

@@ -49,9 +49,11 @@ public class ConcreteScenarios : TruckScenarios
             {
                 case Step.eGetWater:
                     driveScene.ResumeDrive();
+                    step = Step.eNone;
                     break;
                 case Step.eGetCement:
                     driveScene.ResumeDrive();
+                    step = Step.eNone;
                     break;
                 // These steps are busy: a tap during loading or filling is ignored until the timed
                 // callback moves the step on.
@@ -66,6 +68,7 @@ public class ConcreteScenarios : TruckScenarios
                     break;
                 case Step.eFillHouse2:
                     driveScene.ResumeDrive();
+                    step = Step.eNone;
                     break;
                 case Step.eBeforeHouse3:
                     FillingHouse3();

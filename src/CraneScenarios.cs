@@ -44,6 +44,7 @@ public class CraneScenarios : TruckScenarios {
 					break;
 				case Step.eFillAircraft:
 					driveScene.ResumeDrive();
+					step = Step.eNone;
 					break;
 				case Step.eBesideTruck:
 					if (boxesBesideTruck.Count > 0) {

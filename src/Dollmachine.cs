@@ -26,6 +26,7 @@ public class Dollmachine : MonoBehaviour
     private Transform frame1Toy;
     private Transform frame2Toy;
     private Tweener hMove;
+    private float hMoveX;
     private bool btnUnlockHinted = false;
     private bool poleHinted = false;
     private bool btnBasketHinted = false;
@@ -134,18 +135,27 @@ public class Dollmachine : MonoBehaviour
         {
             AudioPlayer.Instance.PlayMusic("button1", 1f, false, false);
             // Touching left of the lever tilts it and slides the arm toward x -4 over 3 s; right
-            // goes toward x 4. Any earlier slide is killed first so two tweens never fight.
+            // goes toward x 4. A held touch keeps the slide going that way; a new slide kills the
+            // earlier one first so two tweens never fight.
             if (pos.x < pole.position.x)
             {
                 pole.DORotate(new Vector3(0, 0, 30), 0f);
-                if (hMove != null) hMove.Kill();
-                hMove = arm.DOLocalMoveX(-4f, 3f);
+                if (hMove == null || !hMove.IsActive() || hMoveX != -4f)
+                {
+                    if (hMove != null) hMove.Kill();
+                    hMoveX = -4f;
+                    hMove = arm.DOLocalMoveX(hMoveX, 3f);
+                }
             }
             else
             {
                 pole.DORotate(new Vector3(0, 0, -30), 0f);
-                if (hMove != null) hMove.Kill();
-                hMove = arm.DOLocalMoveX(4f, 3f);
+                if (hMove == null || !hMove.IsActive() || hMoveX != 4f)
+                {
+                    if (hMove != null) hMove.Kill();
+                    hMoveX = 4f;
+                    hMove = arm.DOLocalMoveX(hMoveX, 3f);
+                }
             }
         }
         else

@@ -91,11 +91,12 @@ public class DrawTexalpha : MonoBehaviour
                         // so fast drags leave no gaps.
                         if (Vector2.Distance(firstPos, pos) > 5 && firstPos != Vector2.zero)
                         {
-                            // The bound is recomputed each pass while firstPos moves toward pos,
-                            // so the loop ends early as the gap shrinks.
-                            for (int i = 0; i < Vector2.Distance(firstPos, pos) / 3; i++)
+                            // One stamp every 3 pixels from the stroke's last point toward pos.
+                            Vector2 startPos = firstPos;
+                            float distance = Vector2.Distance(startPos, pos);
+                            for (int i = 0; i < distance / 3; i++)
                             {
-                                firstPos = Vector2.Lerp(firstPos, pos, i / Vector2.Distance(firstPos, pos) / 3);
+                                firstPos = Vector2.Lerp(startPos, pos, i * 3 / distance);
                                 Draw(firstPos, drawcanvas);
                             }
                             drawcanvas.Apply();

@@ -178,8 +178,8 @@ public class DriveScene : MonoBehaviour
 		truck.GetComponentInChildren<Armature>().animator.Play("None");
 		truck.GetComponent<Skin>().trunkState = Skin.TrunkState.eNormal;
 		AudioPlayer.Instance.StopMusicByPath("drive_tap");
-		// This restarts drive_tap at volume 0.5 with the boolean flag set to true.
-		AudioPlayer.Instance.PlayMusic("drive_tap", 0.5f, true);
+		// The idle engine loops at half volume while the truck stands.
+		AudioPlayer.Instance.PlayMusic("drive", 0.5f, true);
 	}
 
 	bool driving = false;
@@ -204,6 +204,7 @@ public class DriveScene : MonoBehaviour
 
 
 		truck.GetComponent<Skin>().trunkState = Skin.TrunkState.eRunning;
+		AudioPlayer.Instance.StopMusicByPath("drive");
 		AudioPlayer.Instance.StopMusicByPath("drive_tap");
 		AudioPlayer.Instance.PlayMusic("drive_tap");
 	}

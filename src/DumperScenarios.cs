@@ -61,8 +61,8 @@ public class DumperScenarios : TruckScenarios
 		{
 			switch(step)
 			{
-			// The step stays eBeforeBelt1 until the last stone arrives. Tapping again before then
-			// starts a new set of tweens.
+			// The step is eNone until the last stone arrives, so taps before then start no second
+			// set of tweens.
 			case Step.eBeforeBelt1:
 				((Behaviour)belt1.GetComponent<Animator>()).enabled = true;
 				AudioPlayer.Instance.PlaySound("dumper_belt");
@@ -99,11 +99,13 @@ public class DumperScenarios : TruckScenarios
 							ShowStoneInTruck();
 						});
 				}
+				step = Step.eNone;
 
 				break;
 
 			case Step.eGetStone1:
 				driveScene.ResumeDrive();
+				step = Step.eNone;
 				break;
 
 			case Step.eBeforePit2:

@@ -116,9 +116,9 @@ public class ForkliftScenarios : TruckScenarios
 
                     var pos2 = driveScene.GetTruck().position;
                     Vector3 distance2 = Vector3.zero;
-                    // This threshold checks the aircraft list, not boxesBesideTruck, so the
-                    // truck-side nudge depends on how many aircraft boxes are left.
-                    if(boxes.Count < 3)
+                    // As at the aircraft, the forklift creeps forward once fewer than three
+                    // boxes are left beside the truck.
+                    if(boxesBesideTruck.Count < 3)
                     {
                         distance2 = new Vector3(0.1f, 0, 0);
                     }

@@ -86,9 +86,10 @@ public class GrabScenarios : TruckScenarios
                 case Step.eCarrayToAircraft:
                     break;
                 case Step.eFillAircraft:
-                    // The step stays eFillAircraft, so every later tap here calls ResumeDrive
-                    // again until the vehicle reaches the truck triggers.
+                    // Resetting to eNone keeps later taps from resuming again and undoing the
+                    // slow-down before the truck.
                     driveScene.ResumeDrive();
+                    step = Step.eNone;
                     break;
                 case Step.eBesideTruck:
                     if (boxesBesideTruck.Count > 0)
@@ -96,9 +97,9 @@ public class GrabScenarios : TruckScenarios
                         step = Step.eCarrayToTruck;
                         Vector3 pos = driveScene.GetTruck().position;
                         Vector3 offset = Vector3.zero;
-                        // This reads boxes, not boxesBesideTruck, so the nudge depends on how many
-                        // aircraft boxes remain.
-                        if (boxes.Count < 3)
+                        // As at the aircraft, the nudge comes once fewer than 3 boxes are left
+                        // beside the truck.
+                        if (boxesBesideTruck.Count < 3)
                         {
                             offset = new Vector3(0.1f, 0f, 0f);
                         }

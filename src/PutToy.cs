@@ -287,9 +287,10 @@ public class PutToy : MonoBehaviour
         // The shelf's name has to parse as an int, because it is saved as the toy's index.
         PlayerPrefs.SetString(key+"_Place", "Shelves");
         PlayerPrefs.SetInt(key+"_Index", int.Parse(nearestTransform.name));
+        // The shelf takes the toy's id, so a later move from it saves under this toy's keys.
+        nearestTransform.GetComponent<Toy>().id = drag.GetComponent<Toy>().id;
 
-        // The list icon is hidden but keeps its Toy id, so its slot can only take back a toy
-        // dragged onto it.
+        // The list icon is hidden; a toy dropped into its slot later gives it that toy's id.
         drag.gameObject.SetActive(false);
         drag.BackPosition();
         
@@ -351,6 +352,7 @@ public class PutToy : MonoBehaviour
         // The slot index comes from the parent slot's name, because the icon itself is called
         // "icon".
         PlayerPrefs.SetInt(key+"_Index", int.Parse(nearestTransform.parent.name));
+        nearestTransform.GetComponent<Toy>().id = drag.GetComponent<Toy>().id;
 
         // The shelf is hidden, which frees it for another toy.
         drag.gameObject.SetActive(false);

@@ -30,7 +30,7 @@ public class UI_chooseCar : MonoBehaviour
   }
 
   private int currentStep;
-  private bool gameBegin = true;
+  private bool gameBegin = false;
   private bool rawImageScroll = true;
   private Vector2 firstPos = Vector2.zero;
   private Vector2 tempPos = Vector2.zero;
@@ -349,6 +349,7 @@ public class UI_chooseCar : MonoBehaviour
     // otherwise the current panel slides out and the next one slides in.
     if (currentStep != chooseSteps.Count - 1)
     {
+      gameBegin = false;
       rawImageScroll = true;
       transform.Find("btn_next").GetComponent<RectTransform>().anchoredPosition = new Vector2(51, 10);
       chooseUI.Find(chooseSteps[currentStep]).GetComponent<RectTransform>().DOAnchorPosX(-2200, 1f).OnComplete(() =>

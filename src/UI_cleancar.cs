@@ -205,6 +205,7 @@ public class UI_cleancar : MonoBehaviour
                     {
                         UIManager.instance.ShowParticle3D(null, new Vector3(0, 0, 10), "Particle/Prefab/SparkleyellowFullScreen");
                         AudioPlayer.Instance.PlaySound("right");
+                        currentTrans.GetComponent<BoxCollider2D>().enabled = false;
                         currentTrans.GetComponent<UnityEngine.UI.Image>().sprite = Resources.Load<Sprite>("Image/CleanCar/UI/ui_bu");
                         currentTrans.GetComponent<UnityEngine.UI.Image>().SetNativeSize();
                         currentTrans.SetParent(chooseUI);

@@ -70,6 +70,7 @@ public class WreckingScenarios : TruckScenarios
                     break;
                 case Step.eSmashStone1:
                     driveScene.ResumeDrive();//继续
+                    step = Step.eNone;
                     break;
                 // Resetting to eNone after the last stone makes any later taps do nothing.
                 case Step.eSmashStone2:

@@ -75,7 +75,7 @@ public class moreInfo : MonoBehaviour {
             }
             else
             {
-                if (jsonStr[0] == '{' || jsonStr[0] == '[')
+                if (jsonStr.Length > 0 && (jsonStr[0] == '{' || jsonStr[0] == '['))
                 {
                     JsonData jsonDataMain = JsonMapper.ToObject(jsonStr.Trim());
                     //数据库中应用的总数量
@@ -121,7 +121,7 @@ public class moreInfo : MonoBehaviour {
         {
             if (www.error == null || www.error.Length <= 0)
             {
-                if (www.responseHeaders["CONTENT-LENGTH"] == (www.bytes.Length.ToString()))
+                if (!www.responseHeaders.ContainsKey("CONTENT-LENGTH") || www.responseHeaders["CONTENT-LENGTH"] == (www.bytes.Length.ToString()))
                 {
                     File.WriteAllBytes(savePath, www.bytes);
                     logoTexNum++;
@@ -147,7 +147,7 @@ public class moreInfo : MonoBehaviour {
         {
             if (www.error == null || www.error.Length <= 0)
             {
-                if (www.responseHeaders["CONTENT-LENGTH"] == (www.bytes.Length.ToString()))
+                if (!www.responseHeaders.ContainsKey("CONTENT-LENGTH") || www.responseHeaders["CONTENT-LENGTH"] == (www.bytes.Length.ToString()))
                 {
                     File.WriteAllBytes(savePath, www.bytes);
                     bgTexNum++;

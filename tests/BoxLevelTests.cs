@@ -19,17 +19,20 @@ public class BoxLevelTests
     static void Tap() => World.Play(FormattableString.Invariant($"tap {CamX} 3"));
     static void Press() => World.Play(FormattableString.Invariant($"press {CamX} 3"));
 
-    /// <summary>DriveScene with this truck, put just left of its first level part.</summary>
-    static void Open(string car)
+    /// <summary>DriveScene with this truck (opened this many times), put just left of its first level part.</summary>
+    static void Open(string car, int visits = 1)
     {
         World.Open("Start");
         GameData.Instance.chooseCar = car;
         GameData.Instance.curTruckInfo = new TruckInfo { tun = "", lamp = "", bodyColor = "red", wheelNumber = "", wheelStyle = "" };
-        Host.LoadScene("DriveScene");
-        Host.Frame();
+        for (int v = 0; v < visits; v++)
+        {
+            Host.LoadScene("DriveScene");
+            Host.Frame();
+            World.Play("wait 0.5");
+        }
         truck = GameObject.FindWithTag("Truck").transform;
         level = World.Find("DriveScene").transform.Find(car).GetComponent<TruckScenarios>();
-        World.Play("wait 0.5");
         truck.position = new Vector3(Part(1).position.x - 9, truck.position.y, 0);
     }
 
@@ -39,8 +42,8 @@ public class BoxLevelTests
     /// <summary>Each stop: "target removed|flies drift", the drift being how far the truck crept while loading.</summary>
     [Theory]
     [InlineData("crane", "aircraft removed 0", "redtruck removed 0")]
-    [InlineData("forklift", "aircraft flies 0.2", "redtruck removed 0.3")]
-    [InlineData("grab", "aircraft flies 0.2", "redtruck removed 0.3")]
+    [InlineData("forklift", "aircraft flies 0.2", "redtruck removed 0.2")]
+    [InlineData("grab", "aircraft flies 0.2", "redtruck removed 0.2")]
     [InlineData("wheel", "redtruck removed 0")]
     [InlineData("back", "aircraft removed 0", "redtruck removed 0")]
     public void LevelLoadsEachStopWinsACoinEachAndDrivesOn(string car, params string[] stops)
@@ -108,5 +111,18 @@ public class BoxLevelTests
         Tap();
         World.Play("wait 0.5");
         Assert.Equal(("1", "aircraftStop"), (arm.CurrentState, boxes[1].parent.name));
+    }
+
+    [Fact]
+    public void ALevelPlayedAgainCarriesOneBoxATap()
+    {
+        Open("crane", 2);
+        Press();
+        Until(() => !World.Find("aircraftStop").transform.Find("Pos").GetComponent<BoxCollider2D>().enabled);
+        World.Play("wait 0.1", "release");
+        Tap();
+        Until(() => List("boxes").Count < 3);
+        World.Play("wait 1");
+        Assert.Equal(2, List("boxes").Count);
     }
 }

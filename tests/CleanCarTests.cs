@@ -83,6 +83,16 @@ public class CleanCarTests
     }
 
     [Fact]
+    public void AFastDragOfTheHoseBrushesAllTheWayToTheNozzle()
+    {
+        Arrive("dumper", new[] { "click water", "press 0 0", "move 4.5 -0.7" });
+        Host.Pointer(new Vector2(-2, -0.7f), true);   // 6.5 units in one frame
+        Host.Frame();
+        var tex = Car.Find("water").GetComponent<Image>().sprite.texture;
+        Assert.Equal(new Color32(90, 160, 230, 255), (Color32)tex.GetPixel(100, 115));   // (-3, -0.2), by the nozzle
+    }
+
+    [Fact]
     public void FoamShowsEachSpotOnceAndPassesWithMoreThanTheSpotCountLessFive()
     {
         Arrive("dumper", Water, Foam.Take(4).ToArray());

@@ -132,7 +132,7 @@ public class DollmachineTests
         Assert.NotNull(World.Find("pay(Clone)"));
 
         World.Play(Pay);
-        World.Play(Right, "wait 0.75", "release", "click button", "wait 3.5");
+        World.Play(Right, "wait 0.65", "release", "click button", "wait 3.5");
         Assert.Equal(2, Count("fail"));
         Assert.Equal(Scenes.MachineToys.Length, dm.transform.Find("Box/Toys").childCount);
         Assert.Empty(PlayerPrefsX.GetStringArray("AllToys"));

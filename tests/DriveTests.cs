@@ -56,6 +56,10 @@ public class DriveTests
         Assert.Equal(1, Played("design_5"));
         World.Play("release");
         Assert.Equal((0f, "None"), (Body.velocity.x, State("Armature")));
+        Assert.Equal((true, false), (AudioPlayer.Instance.IsPlaying("drive"), AudioPlayer.Instance.IsPlaying("drive_tap")));
+        Press();
+        Assert.Equal((false, true), (AudioPlayer.Instance.IsPlaying("drive"), AudioPlayer.Instance.IsPlaying("drive_tap")));
+        World.Play("release");
         truck.position = new Vector3(500, truck.position.y, 0);
         World.Play("wait 0.1");
         Assert.Equal(-min + 16.67f * 10, Cam.position.x, 2);

@@ -100,6 +100,18 @@ public class PutToyTests
     }
 
     [Fact]
+    public void EachMoveSavesUnderTheMovedToysOwnKeys()
+    {
+        var put = Open(new[] { "bear", "duck" }, (0, "Shelves", 3));
+        Drag(Slot(1), ForList(Shelf(0)));                    // the duck onto a fresh shelf
+        Drag(Shelf(3), Slot(1) + new Vector2(0.5f, 0.5f));   // the bear into the duck's old slot
+        Drag(Shelf(0), Slot(0) + new Vector2(0.5f, 0.5f));   // the duck off its shelf
+        Drag(Slot(1), ForList(Shelf(2)));                    // the bear out of the list again
+        Assert.Equal(("Shelves", 2), (PlayerPrefs.GetString("Toy0_Place"), PlayerPrefs.GetInt("Toy0_Index")));
+        Assert.Equal(("ScrollRect", 0), (PlayerPrefs.GetString("Toy1_Place"), PlayerPrefs.GetInt("Toy1_Index")));
+    }
+
+    [Fact]
     public void PlacesAreKeptOnLeavingAndComingBack()
     {
         var put = Open(new[] { "bear", "duck", "rabbit" }, (0, "Shelves", 6), (2, "ScrollRect", 0));

@@ -145,7 +145,7 @@ public class StoneLevelTests
         Tap();
         Assert.True(Field("belt1").GetComponent<Animator>().enabled);
         World.Play("wait 3");
-        Assert.Equal(("eBeforeBelt1", true, false), (Step, load.gameObject.activeSelf, load.Find("stone").gameObject.activeSelf));
+        Assert.Equal(("eNone", true, false), (Step, load.gameObject.activeSelf, load.Find("stone").gameObject.activeSelf));
         Until(() => Step == "eGetStone1");
         World.Play("wait 0.1");
         Assert.True(load.Find("stone").gameObject.activeSelf);

@@ -1,5 +1,5 @@
 // Stand-in for DOTween (Demigiant), written for this project: the chained settings the scripts
-// put on tweens and sequences. Not DOTween's code.
+// put on tweens and sequences, and whether a tween is still alive. Not DOTween's code.
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
@@ -23,5 +23,11 @@ namespace DG.Tweening
             t.onComplete = action;
             return t;
         }
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Whether the tween is still alive: neither killed nor complete.</summary>
+        public static bool IsActive(this Tween t) => t.active;
     }
 }
