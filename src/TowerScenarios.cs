@@ -218,7 +218,7 @@ public class TowerScenarios : TruckScenarios
         seq.AppendInterval(0.5f);
         seq.AppendCallback(() =>
         {
-            AudioPlayer.Instance.PlaySound("coin1");
+            AudioPlayer.Instance.PlaySound(string.IsNullOrEmpty(coinSoundName) ? "coin1" : coinSoundName);
         });
 
         var endPos = goldPos.position;

@@ -49,7 +49,7 @@ public class TruckScenarios : MonoBehaviour
         seq.AppendInterval(0.5f);
         seq.AppendCallback(() => 
         {
-            AudioPlayer.Instance.PlaySound("coin1");
+            AudioPlayer.Instance.PlaySound(string.IsNullOrEmpty(coinSoundName) ? "coin1" : coinSoundName);
         });
 
         var endPos = Camera.main.transform.InverseTransformPoint(goldPos.position);
