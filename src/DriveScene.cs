@@ -458,8 +458,8 @@ public class DriveScene : MonoBehaviour
 
 	void InitTruck()
 	{
-		var firstPart = Resources.Load<Transform>("Animation/" + truckName + "/" + truckName);
-		truck = Instantiate(firstPart);
+		var truckPrefab = Resources.Load<Transform>("Animation/" + truckName + "/" + truckName);
+		truck = Instantiate(truckPrefab);
 		truck.name = truckName;
 		truck.position = startPos.position;
 		truck.parent = startPos.parent;
