@@ -241,9 +241,9 @@ public class PutToy : MonoBehaviour
         float y2 = eventData.position.y;
 
         // This is the drag direction in degrees, counted so that straight up comes out near 90.
-        float a = -Mathf.Atan2(y1 - y2, x1 - x2)*180.0f/Mathf.PI;
+        float angle = -Mathf.Atan2(y1 - y2, x1 - x2)*180.0f/Mathf.PI;
         //向上拖动
-        if ((eventData.delta.y > 0) && (a > 30) && (a < 150))
+        if ((eventData.delta.y > 0) && (angle > 30) && (angle < 150))
         {
             return true;
         }
@@ -325,11 +325,11 @@ public class PutToy : MonoBehaviour
             // 如果近
             if (distance < 1 && distance < nearestDistance)
             {
-                var final = item.Find("icon");
+                var icon = item.Find("icon");
                 // Only an empty slot, one whose icon is hidden, can take a toy back from a shelf.
-                if (final.gameObject.activeSelf == false)
+                if (icon.gameObject.activeSelf == false)
                 {
-                    nearestTransform = final;
+                    nearestTransform = icon;
                     nearestDistance = distance;
                 }
             }
