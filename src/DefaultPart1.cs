@@ -13,8 +13,8 @@ public class DefaultPart1 : MonoBehaviour {
 			t.onTriggerEnter2D += OnCollisionEnter2D;
 		}
 
-		var t1 = blockTrigger.GetComponent<TriggerEvent>();
-		t1.onTriggerEnter2D += OnTriggerEnter2D;
+		var blockTriggerEvent = blockTrigger.GetComponent<TriggerEvent>();
+		blockTriggerEvent.onTriggerEnter2D += OnTriggerEnter2D;
 	}
 	
 	private void Update() {

@@ -23,8 +23,8 @@ public class DefaultPart5 : TruckScenarios
     {
         var te = pavilionTrigger.GetComponent<TriggerEvent>();
         te.onTriggerEnter2D += OnBesidePavilion;
-        var te1 = pavilionBeforeTrigger.GetComponent<TriggerEvent>();
-        te1.onTriggerEnter2D += OnBeforePavilion;
+        var beforeEvent = pavilionBeforeTrigger.GetComponent<TriggerEvent>();
+        beforeEvent.onTriggerEnter2D += OnBeforePavilion;
     }
 
     // Update is called once per frame

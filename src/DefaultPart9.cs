@@ -17,10 +17,10 @@ public class DefaultPart9 : TruckScenarios
     {
         var te = gold.GetComponent<TriggerEvent>();
         te.onTriggerEnter2D += OnTriggerEnter2D;
-        var te1 = beforeEndTrigger.GetComponent<TriggerEvent>();
-        te1.onTriggerEnter2D += OnBeforeEnd;
-        var te2 = endTrigger.GetComponent<TriggerEvent>();
-        te2.onTriggerEnter2D += OnBesideEnd;
+        var beforeEndEvent = beforeEndTrigger.GetComponent<TriggerEvent>();
+        beforeEndEvent.onTriggerEnter2D += OnBeforeEnd;
+        var endEvent = endTrigger.GetComponent<TriggerEvent>();
+        endEvent.onTriggerEnter2D += OnBesideEnd;
     }
 
     // Update is called once per frame
