@@ -42,8 +42,8 @@ public class AnimationEventUtil : MonoBehaviour
     //添加多个动画、每个动画完成后执行的事件处理回调函数
     private void AddAnimationEndEvents()
     {
-        Armature[] amatures = GetComponentsInChildren<Armature>();
-        foreach (Armature armature in amatures)
+        Armature[] armatures = GetComponentsInChildren<Armature>();
+        foreach (Armature armature in armatures)
         {
             Animator ator = armature.animator;
             // An armature with no animator, controller or clips gets no events; the others still
