@@ -64,7 +64,6 @@ public class moreInfo : MonoBehaviour {
         if (www.isDone)
         {
             byte[] b = www.bytes;
-            var length = b.Length;
             jsonStr = System.Text.Encoding.UTF8.GetString(b);
 
             Debug.Log(jsonStr);
