@@ -93,8 +93,7 @@ namespace UnityEngine
             if (active == value) return;
             if (!value)
             {
-                bool was = activeInHierarchy;
-                if (was) Engine.Deactivate(this);
+                if (activeInHierarchy) Engine.Deactivate(this);
                 active = false;
             }
             else
