@@ -163,8 +163,7 @@ namespace DG.Tweening
         /// <summary>Starts t together with the tween appended or inserted last.</summary>
         public Sequence Join(Tween t)
         {
-            double at = lastInsert;
-            Insert((float)at, t);
+            Insert((float)lastInsert, t);
             return this;
         }
 
