@@ -61,9 +61,8 @@ namespace UnityEngine
         {
             var m = Find(c.GetType(), name);
             if (m == null) return null;
-            var ps = m.GetParameters();
             object r;
-            try { r = m.Invoke(c, ps.Length == 0 ? null : new[] { arg }); }
+            try { r = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
             if (r is IEnumerator en && c is MonoBehaviour mb && m.ReturnType == typeof(IEnumerator) && (name == "Start" || name.StartsWith("On"))) { StartCoroutine(mb, en); return null; }
             return r;
