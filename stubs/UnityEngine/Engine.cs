@@ -29,9 +29,9 @@ namespace UnityEngine
 
     public static class Time
     {
-        public const float step = 0.02f;
+        public const float fixedDeltaTime = 0.02f;
         public static float time { get; internal set; }
-        public static float deltaTime => step;
+        public static float deltaTime => fixedDeltaTime;
     }
 
     internal static class Engine

@@ -200,7 +200,7 @@ namespace UnityEngine
         public static void Reset() { Engine.Reset(); assets.Clear(); Resources.builtPrefabs.Clear(); Debug.lines.Clear(); }
         public static void LoadScene(string name) { Engine.pendingScene = name; Engine.LoadNow(); }
         public static void Frame() => Engine.Frame();
-        public static void Run(float seconds) { int n = Mathf.RoundToInt(seconds / Time.step); for (int i = 0; i < n; i++) Engine.Frame(); }
+        public static void Run(float seconds) { int n = Mathf.RoundToInt(seconds / Time.fixedDeltaTime); for (int i = 0; i < n; i++) Engine.Frame(); }
         public static string ActiveScene => Engine.activeScene;
         /// <summary>Moves the pointer to a world point as the main camera shows it.</summary>
         public static void Pointer(Vector2 world, bool pressed)
