@@ -155,6 +155,15 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+        public RectOffset() { }
+        public RectOffset(int l, int r, int t, int b) { left = l; right = r; top = t; bottom = b; }
+    }
+
     public class Canvas : Behaviour
     {
         public int sortingOrder;
@@ -232,7 +241,6 @@ namespace UnityEngine.UI
         public Rect uvRect = new Rect(0, 0, 1, 1);
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public class Text : Graphic
     {
         public string text = "";
@@ -269,13 +277,6 @@ namespace UnityEngine.UI
             if (vertical) p.y += d.y;
             content.anchoredPosition = p;
         }
-    }
-
-    public class RectOffset
-    {
-        public int left, right, top, bottom;
-        public RectOffset() { }
-        public RectOffset(int l, int r, int t, int b) { left = l; right = r; top = t; bottom = b; }
     }
 
     public abstract class LayoutGroup : UIBehaviour
