@@ -182,7 +182,7 @@ public class ConcreteScenarios : TruckScenarios
         sequence.AppendCallback(() =>
         {
             step = Step.eFillHouse2;
-            ((SpriteRenderer)(house2.GetComponent<SpriteRenderer>())).enabled = false;
+            house2.GetComponent<SpriteRenderer>().enabled = false;
 
             house2.parent.Find("j").gameObject.SetActive(false);
             AudioPlayer.Instance.PlaySound("concrete_house");
@@ -214,7 +214,7 @@ public class ConcreteScenarios : TruckScenarios
         sequence.AppendCallback(() =>
         {
             step = Step.eFillHouse3;
-            ((SpriteRenderer)(house3.GetComponent<SpriteRenderer>())).enabled = false;
+            house3.GetComponent<SpriteRenderer>().enabled = false;
 
             house3.parent.Find("j").gameObject.SetActive(false);
             AudioPlayer.Instance.PlaySound("concrete_house");

@@ -64,7 +64,7 @@ public class DumperScenarios : TruckScenarios
 			// The step is eNone until the last stone arrives, so taps before then start no second
 			// set of tweens.
 			case Step.eBeforeBelt1:
-				((Behaviour)belt1.GetComponent<Animator>()).enabled = true;
+				belt1.GetComponent<Animator>().enabled = true;
 				AudioPlayer.Instance.PlaySound("dumper_belt");
 
 				for(int i = 0; i < 3; i++)
