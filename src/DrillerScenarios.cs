@@ -22,14 +22,14 @@ public class DrillerScenarios : TruckScenarios
     {
         // Each stone has a Pos1 trigger for slowing and a Pos trigger for stopping; both stones
         // share the handlers.
-        var te = stone1.Find("Pos1").GetComponent<TriggerEvent>();
-        te.onTriggerEnter2D += OnBeforeStone;
-        var te1 = stone1.Find("Pos").GetComponent<TriggerEvent>();
-        te1.onTriggerEnter2D += OnBesideStone;
-        var te2 = stone2.Find("Pos1").GetComponent<TriggerEvent>();
-        te2.onTriggerEnter2D += OnBeforeStone;
-        var te3 = stone2.Find("Pos").GetComponent<TriggerEvent>();
-        te3.onTriggerEnter2D += OnBesideStone;
+        var stone1Pos1Trigger = stone1.Find("Pos1").GetComponent<TriggerEvent>();
+        stone1Pos1Trigger.onTriggerEnter2D += OnBeforeStone;
+        var stone1PosTrigger = stone1.Find("Pos").GetComponent<TriggerEvent>();
+        stone1PosTrigger.onTriggerEnter2D += OnBesideStone;
+        var stone2Pos1Trigger = stone2.Find("Pos1").GetComponent<TriggerEvent>();
+        stone2Pos1Trigger.onTriggerEnter2D += OnBeforeStone;
+        var stone2PosTrigger = stone2.Find("Pos").GetComponent<TriggerEvent>();
+        stone2PosTrigger.onTriggerEnter2D += OnBesideStone;
 
         // Animation end events are read from a helper added at runtime to the truck armature.
         var evt = driveScene.GetTruck().Find("Armature").gameObject.AddComponent<AnimationEventUtil>();
