@@ -35,14 +35,14 @@ public class DumperScenarios : TruckScenarios
 		var teBelt = belt1.Find("Pos").GetComponent<TriggerEvent>();
 		teBelt.onTriggerEnter2D += OnBesideStone;
 
-	var te1 = belt1.Find("Pos1").GetComponent<TriggerEvent>();
-			te1.onTriggerEnter2D += OnBeforeStone;
+	var teBeltPos1 = belt1.Find("Pos1").GetComponent<TriggerEvent>();
+			teBeltPos1.onTriggerEnter2D += OnBeforeStone;
 
 		var tePit = pit2.Find("Pos").GetComponent<TriggerEvent>();
 		tePit.onTriggerEnter2D += OnBesidePit;
 
-		var te2 = pit2.Find("Pos1").GetComponent<TriggerEvent>();
-		te2.onTriggerEnter2D += OnBeforePit;
+		var tePitPos1 = pit2.Find("Pos1").GetComponent<TriggerEvent>();
+		tePitPos1.onTriggerEnter2D += OnBeforePit;
 
 		var ae = driveScene.GetTruck().Find("Armature").gameObject.AddComponent<AnimationEventUtil>();
 		ae.onAnimationEnd += OnAnimationEnd;
