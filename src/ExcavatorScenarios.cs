@@ -29,18 +29,18 @@ public class ExcavatorScenarios : TruckScenarios
     {
         // "Pos" pauses the drive beside a stone and "Pos1" only slows it, so both children must
         // exist under each stone or Find returns null and Start throws.
-        var te = stone1.Find("Pos").GetComponent<TriggerEvent>();
-        te.onTriggerEnter2D += OnBesideStone;
+        var stone1PosTrigger = stone1.Find("Pos").GetComponent<TriggerEvent>();
+        stone1PosTrigger.onTriggerEnter2D += OnBesideStone;
 
-        var te2 = stone1.Find("Pos1").GetComponent<TriggerEvent>();
-        te2.onTriggerEnter2D += OnBeforeStone;
+        var stone1Pos1Trigger = stone1.Find("Pos1").GetComponent<TriggerEvent>();
+        stone1Pos1Trigger.onTriggerEnter2D += OnBeforeStone;
 
 
-        var te3 = stone2.Find("Pos").GetComponent<TriggerEvent>();
-        te3.onTriggerEnter2D += OnBesideStone;
+        var stone2PosTrigger = stone2.Find("Pos").GetComponent<TriggerEvent>();
+        stone2PosTrigger.onTriggerEnter2D += OnBesideStone;
 
-        var te4 = stone2.Find("Pos1").GetComponent<TriggerEvent>();
-        te4.onTriggerEnter2D += OnBeforeStone;
+        var stone2Pos1Trigger = stone2.Find("Pos1").GetComponent<TriggerEvent>();
+        stone2Pos1Trigger.onTriggerEnter2D += OnBeforeStone;
 
         // Animation end events come from the truck's "Armature" child, so the smash result is
         // applied only when the "w" clip reports its end, not when the tap happens.
