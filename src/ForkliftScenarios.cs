@@ -36,18 +36,18 @@ public class ForkliftScenarios : TruckScenarios
 
     void Start()
     {
-        var te = aircraft.parent.Find("Pos").GetComponent<TriggerEvent>();
-        te.onTriggerEnter2D += OnBesideAircraft;
+        var aircraftPosTrigger = aircraft.parent.Find("Pos").GetComponent<TriggerEvent>();
+        aircraftPosTrigger.onTriggerEnter2D += OnBesideAircraft;
 
-        var te2 = aircraft.parent.Find("Pos1").GetComponent<TriggerEvent>();
-        te2.onTriggerEnter2D += OnBeforeAircraft;
+        var aircraftPos1Trigger = aircraft.parent.Find("Pos1").GetComponent<TriggerEvent>();
+        aircraftPos1Trigger.onTriggerEnter2D += OnBeforeAircraft;
 
 
-        var te3 = redtruck.parent.Find("Pos").GetComponent<TriggerEvent>();
-        te3.onTriggerEnter2D += OnBesideTruck;
+        var redtruckPosTrigger = redtruck.parent.Find("Pos").GetComponent<TriggerEvent>();
+        redtruckPosTrigger.onTriggerEnter2D += OnBesideTruck;
 
-        var te4 = redtruck.parent.Find("Pos1").GetComponent<TriggerEvent>();
-        te4.onTriggerEnter2D += OnBeforeTruck;
+        var redtruckPos1Trigger = redtruck.parent.Find("Pos1").GetComponent<TriggerEvent>();
+        redtruckPos1Trigger.onTriggerEnter2D += OnBeforeTruck;
 
         var ae = driveScene.GetTruck().Find("Armature").gameObject.AddComponent<AnimationEventUtil>();
         ae.onAnimationEnd += OnAnimationEnd;
