@@ -34,15 +34,15 @@ public class WreckingScenarios : TruckScenarios
         // Each stone has two trigger children. "Pos1" slows the truck as it approaches, and "Pos"
         // stops it beside the stone. Both stones share the handlers, which tell the stones apart
         // by the trigger's parent.
-        TriggerEvent te = stone1.Find("Pos").GetComponent<TriggerEvent>();
-        te.onTriggerEnter2D += this.OnBesideStone;
-        TriggerEvent te1 = stone1.Find("Pos1").GetComponent<TriggerEvent>();
-        te1.onTriggerEnter2D += this.OnBeforeStone;
+        TriggerEvent stone1PosTrigger = stone1.Find("Pos").GetComponent<TriggerEvent>();
+        stone1PosTrigger.onTriggerEnter2D += this.OnBesideStone;
+        TriggerEvent stone1Pos1Trigger = stone1.Find("Pos1").GetComponent<TriggerEvent>();
+        stone1Pos1Trigger.onTriggerEnter2D += this.OnBeforeStone;
 
-        TriggerEvent te2 = stone2.Find("Pos").GetComponent<TriggerEvent>();
-        te2.onTriggerEnter2D += this.OnBesideStone;
-        TriggerEvent te3 = stone2.Find("Pos1").GetComponent<TriggerEvent>();
-        te3.onTriggerEnter2D += this.OnBeforeStone;
+        TriggerEvent stone2PosTrigger = stone2.Find("Pos").GetComponent<TriggerEvent>();
+        stone2PosTrigger.onTriggerEnter2D += this.OnBesideStone;
+        TriggerEvent stone2Pos1Trigger = stone2.Find("Pos1").GetComponent<TriggerEvent>();
+        stone2Pos1Trigger.onTriggerEnter2D += this.OnBeforeStone;
         // Added at runtime so its Start attaches end events to the armature's clips. The clip name
         // arrives in OnAnimationEnd.
         AnimationEventUtil aeu = driveScene.GetTruck().Find("Armature").gameObject.AddComponent<AnimationEventUtil>();
