@@ -26,11 +26,11 @@ public class WheelScenarios : TruckScenarios
     /// </summary>
     void Start()
     {
-        var pit = redtruck.parent.Find("Pos").GetComponent<TriggerEvent>();
-        pit.onTriggerEnter2D += OnBesideTruck;
+        var redtruckPosTrigger = redtruck.parent.Find("Pos").GetComponent<TriggerEvent>();
+        redtruckPosTrigger.onTriggerEnter2D += OnBesideTruck;
 
-        var steel1 = redtruck.parent.Find("Pos1").GetComponent<TriggerEvent>();
-        steel1.onTriggerEnter2D += OnBeforeTruck;
+        var redtruckPos1Trigger = redtruck.parent.Find("Pos1").GetComponent<TriggerEvent>();
+        redtruckPos1Trigger.onTriggerEnter2D += OnBeforeTruck;
 
         // The component is added at runtime so the armature's animation end events reach this
         // script.
