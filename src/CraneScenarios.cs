@@ -14,15 +14,15 @@ public class CraneScenarios : TruckScenarios {
 	private Step step = Step.eNone;
 
 	void Start() {
-		var t = aircraft.parent.Find("Pos").GetComponent<TriggerEvent>();
-		t.onTriggerEnter2D += OnBesideAircraft;
-		t = aircraft.parent.Find("Pos1").GetComponent<TriggerEvent>();
-		t.onTriggerEnter2D += OnBeforeAircraft;
+		var trigger = aircraft.parent.Find("Pos").GetComponent<TriggerEvent>();
+		trigger.onTriggerEnter2D += OnBesideAircraft;
+		trigger = aircraft.parent.Find("Pos1").GetComponent<TriggerEvent>();
+		trigger.onTriggerEnter2D += OnBeforeAircraft;
 
-		t = redtruck.parent.Find("Pos").GetComponent<TriggerEvent>();
-		t.onTriggerEnter2D += OnBesideTruck;
-		t = redtruck.parent.Find("Pos1").GetComponent<TriggerEvent>();
-		t.onTriggerEnter2D += OnBeforeTruck;
+		trigger = redtruck.parent.Find("Pos").GetComponent<TriggerEvent>();
+		trigger.onTriggerEnter2D += OnBesideTruck;
+		trigger = redtruck.parent.Find("Pos1").GetComponent<TriggerEvent>();
+		trigger.onTriggerEnter2D += OnBeforeTruck;
 
 		var aeu = driveScene.GetTruck().Find("Armature").gameObject.AddComponent<AnimationEventUtil>();
 		aeu.onAnimationEnd += OnAnimationEnd;
