@@ -79,16 +79,16 @@ public class DumperScenarios : TruckScenarios
 
 				for(int i = 0; i < stoneNumber; i++)
 				{
-					var sone = belt1.Find("stone_" + (i + 1));
+					var stone = belt1.Find("stone_" + (i + 1));
 					var seq = DOTween.Sequence();
 					// The time is distance divided by speed, so every stone moves at 1 unit per
 					// second. A stone 4 units from End takes 4 seconds.
-					seq.Append(sone.DOMoveX(end.position.x, (end.position.x - sone.position.x) / speed));
-					seq.Append(sone.DOMoveY(-1.5f, 1));
+					seq.Append(stone.DOMoveX(end.position.x, (end.position.x - stone.position.x) / speed));
+					seq.Append(stone.DOMoveY(-1.5f, 1));
 					seq.AppendCallback(()=>
 						{
 							stoneCount++;
-							sone.gameObject.SetActive(false);
+							stone.gameObject.SetActive(false);
 							// The step becomes eGetStone1 only after all stoneNumber stones have
 							// landed. The truck stone shows when each one lands.
 							if(stoneCount >= stoneNumber)
