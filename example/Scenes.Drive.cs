@@ -65,14 +65,13 @@ public static partial class Scenes
         internal static void Register()
         {
             Host.RegisterScene("DriveScene", BuildDrive);
-            foreach (var t in Trucks.Keys) { var name = t; Host.RegisterPrefab("Animation/" + t + "/" + t, () => BuildTruck(name)); }
-            foreach (var l in Lamps) { var name = l; Host.RegisterPrefab("Prefabs/Lamp/" + l, () => Kit.SpriteObj(name, null, 0, 0, "Image/Lamp/" + name, 5)); }
-            foreach (var u in Tuns)
+            foreach (var t in Trucks.Keys) Host.RegisterPrefab("Animation/" + t + "/" + t, () => BuildTruck(t));
+            foreach (var lamp in Lamps) Host.RegisterPrefab("Prefabs/Lamp/" + lamp, () => Kit.SpriteObj(lamp, null, 0, 0, "Image/Lamp/" + lamp, 5));
+            foreach (var tun in Tuns)
             {
-                var name = u;
-                Host.RegisterPrefab("Prefabs/" + u, () =>
+                Host.RegisterPrefab("Prefabs/" + tun, () =>
                 {
-                    var top = Kit.SpriteObj(name, null, 0, 0, "Image/Tun/" + name, 5);
+                    var top = Kit.SpriteObj(tun, null, 0, 0, "Image/Tun/" + tun, 5);
                     Kit.Add<Particle2DSystem>(Kit.Obj("smokeLittle", top.transform, 0, 0.3f));
                 });
             }
