@@ -253,7 +253,7 @@ public static partial class Scenes
             foreach (var path in new[] { lamp, tun }) Bones(arm.transform, path);
 
             var slots = Kit.Obj("slots", arm.transform).transform;
-            for (int n = 1; n <= 3; n++) Slot("slot" + n, slots, (n - 2) * 1f, 0, t + "85_gray_" + n);
+            for (int n = 1; n <= 3; n++) Slot("slot" + n, slots, n - 2, 0, t + "85_gray_" + n);
             for (int n = 0; n < wheels; n++) Slot("wheel_" + (char)('a' + n), slots, -1 + n, -0.8f, t + "85_wheel");
             Kit.SpriteObj("mud", root.transform, 0, -0.3f, "Image/Animation/mud", 6).GetComponent<SpriteRenderer>().enabled = false;
             if (TruckParts.TryGetValue(t, out var parts)) parts(root.transform);
