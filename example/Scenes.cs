@@ -55,7 +55,7 @@ public static partial class Scenes
         var ui = Kit.Add<UI_Start>(canvas.gameObject);
         var rect = Kit.UI("Rect", canvas, 0, -100, 1920, 600);
         var content = Kit.UI("Content", rect.transform, 0, 0, 1920, 600);
-        var scroll = Kit.Add<UnityEngine.UI.ScrollRect>(rect, s => { s.content = (RectTransform)content.transform; s.vertical = false; });
+        Kit.Add<UnityEngine.UI.ScrollRect>(rect, s => { s.content = (RectTransform)content.transform; s.vertical = false; });
         Kit.Add<UnityEngine.UI.Image>(rect, i => i.color = new Color(1, 1, 1, 0));
         // With the saved offset of 2891.3 the twelve buttons fill the screen from left to right.
         var locks = new System.Collections.Generic.List<GameObject>();
