@@ -102,7 +102,7 @@ public class PutToyTests
     [Fact]
     public void EachMoveSavesUnderTheMovedToysOwnKeys()
     {
-        var put = Open(new[] { "bear", "duck" }, (0, "Shelves", 3));
+        Open(new[] { "bear", "duck" }, (0, "Shelves", 3));
         Drag(Slot(1), ForList(Shelf(0)));                    // the duck onto a fresh shelf
         Drag(Shelf(3), Slot(1) + new Vector2(0.5f, 0.5f));   // the bear into the duck's old slot
         Drag(Shelf(0), Slot(0) + new Vector2(0.5f, 0.5f));   // the duck off its shelf
