@@ -38,7 +38,7 @@ public class UI_chooseCar : MonoBehaviour
   private float xoffset;
   private Transform currentTrans;
   private Transform parentTrans;
-  private TruckInfo infoT;
+  private TruckInfo truckInfo;
   private bool isshowTip;
 
   void Start()
@@ -46,7 +46,7 @@ public class UI_chooseCar : MonoBehaviour
       ADManager.instance.Showbanner(); ADManager.instance.ShowInterstitialVideoAd("homepage");   AudioPlayer.Instance.PlayBgMusic("bgm_ui");
     AudioPlayer.Instance.PlayVoice(GameData.Instance.chooseCar, "", 1, 0);
 
-    infoT = new TruckInfo();
+    truckInfo = new TruckInfo();
     GenerateGame();
 
     // The tip counter is read and bumped once per visit, so tips show on the first three visits
@@ -256,7 +256,7 @@ public class UI_chooseCar : MonoBehaviour
               mainTrans.GetComponentInChildren<dressCar>().SetCarColor(chooseColor);
               transform.Find("btn_next").GetComponent<RectTransform>().DOAnchorPosX(-100, 0.5f);
 
-              infoT.bodyColor = chooseColor;
+              truckInfo.bodyColor = chooseColor;
             }
             else
             {
@@ -274,7 +274,7 @@ public class UI_chooseCar : MonoBehaviour
             {
               AudioPlayer.Instance.PlaySound("design_2");
 
-              infoT.wheelNumber = currentTrans.name;
+              truckInfo.wheelNumber = currentTrans.name;
               mainTrans.GetComponentInChildren<dressCar>().SetCarWheel(currentTrans.name);
 
               transform.Find("btn_next").GetComponent<RectTransform>().DOAnchorPosX(-100, 0.5f);
@@ -282,7 +282,7 @@ public class UI_chooseCar : MonoBehaviour
 
 
             // The wheel always returns to the list, fitted or not; only the choice is stored in
-            // infoT.
+            // truckInfo.
             currentTrans.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
             chooseUI.Find("wheel").GetComponent<ScrollRect>().enabled = true;
             currentTrans.SetParent(chooseUI.Find("wheel/Content").transform);
@@ -302,14 +302,14 @@ public class UI_chooseCar : MonoBehaviour
               if (currentTrans.name.Contains("lamp"))
               {
                 AudioPlayer.Instance.PlaySound("design_3");
-                infoT.lamp =currentTrans.name;
+                truckInfo.lamp =currentTrans.name;
                 mainTrans.GetComponentInChildren<dressCar>().SetCarLamp(currentTrans.name);
               }
               else
               {
                 AudioPlayer.Instance.PlaySound("design_4");
 
-                infoT.tun =currentTrans.name;
+                truckInfo.tun =currentTrans.name;
                 mainTrans.GetComponentInChildren<dressCar>().SetCarTun(currentTrans.name);
 
                 if (currentTrans.name == "tun_b")
@@ -371,7 +371,7 @@ public class UI_chooseCar : MonoBehaviour
     }
     else
     {
-      GameData.Instance.curTruckInfo = infoT;
+      GameData.Instance.curTruckInfo = truckInfo;
 
       if (GameData.Instance.chooseCar == "tower")
       {
@@ -389,11 +389,11 @@ public class UI_chooseCar : MonoBehaviour
   /// overlap unevenly: up is 15 to 170 degrees, and the gaps (exact borders, 300 to 315) give none.
   /// Example: a move of (0, 10) is 90 degrees, so up.
   /// </summary>
-  public moveDirection GetMoveDirection(Vector2 kolaPos, Vector2 mousePos)
+  public moveDirection GetMoveDirection(Vector2 startPos, Vector2 mousePos)
   {
-    float angle = Vector2.Angle(mousePos - kolaPos, Vector2.right);
+    float angle = Vector2.Angle(mousePos - startPos, Vector2.right);
     // Vector2.Angle only gives 0 to 180, so downward moves are mirrored into 180 to 360.
-    if (kolaPos.y > mousePos.y)
+    if (startPos.y > mousePos.y)
       angle = 360f - angle;
 
     if ((angle > 315 && angle < 360) || (angle > 0 && angle < 15))
@@ -451,7 +451,7 @@ public class UI_chooseCar : MonoBehaviour
 
       case "back":
         chooseSteps = new List<string> { "color", "wheel", "lamp" };
-        infoT.wheelStyle = string.Empty;
+        truckInfo.wheelStyle = string.Empty;
 
         break;
 
@@ -473,7 +473,7 @@ public class UI_chooseCar : MonoBehaviour
 
       case "grab":
         chooseSteps = new List<string> { "color", "wheel", "lamp" };
-        infoT.wheelStyle = string.Empty;
+        truckInfo.wheelStyle = string.Empty;
         break;
 
       case "wrecking":
@@ -486,7 +486,7 @@ public class UI_chooseCar : MonoBehaviour
 
       case "wheel":
         chooseSteps = new List<string> { "color", "wheel", "lamp" };
-        infoT.wheelStyle = string.Empty;
+        truckInfo.wheelStyle = string.Empty;
         break;
     }
   }
