@@ -11,7 +11,7 @@ public class Skin : MonoBehaviour
     /// tailName is part of the sprite-name prefix stripped in ChangeBodyColor.
     /// </summary>
     public string tailName = "85";
-    string trunkName;
+    string truckName;
 
     Transform turn;
     Transform lamp;
@@ -61,7 +61,7 @@ public class Skin : MonoBehaviour
     {
         // The GameObject name picks the skin folder and the lamp and turn mount points, so it must
         // match a vehicle case such as "grab".
-        trunkName = transform.name;
+        truckName = transform.name;
 
         TruckInfo curTruckInfo = GameData.Instance.curTruckInfo;
         ChangeBodyColor(curTruckInfo.bodyColor);
@@ -94,9 +94,9 @@ public class Skin : MonoBehaviour
                         Debug.Log("sr[j].sprite.name: " + sr.sprite.name);
                         string skinName1 = sr.sprite.name.Replace("gray", colorName);
                         Debug.Log("skinName1: " + skinName1);
-                        skinName1 = skinName1.Replace(trunkName + tailName + "_", "");
+                        skinName1 = skinName1.Replace(truckName + tailName + "_", "");
                         Debug.Log("skinName2: " + skinName1);
-                        string skinPath = "Image/TrunkSkin/" + trunkName + "/" + skinName1;
+                        string skinPath = "Image/TrunkSkin/" + truckName + "/" + skinName1;
                         Sprite spr = Resources.Load<Sprite>(skinPath);
                         // A missing sprite is only logged; the renderer still receives null and
                         // shows nothing.
@@ -152,8 +152,8 @@ public class Skin : MonoBehaviour
         Transform org = Resources.Load<Transform>("Prefabs/Lamp/" + lampName);
         lamp = Instantiate<Transform>(org);
 
-        string trunkName = transform.name;
-        switch (trunkName)
+        string truckName = transform.name;
+        switch (truckName)
         {
             case "bulldozer":   //推土机
                 lamp.parent = transform.Find("Armature/root/bone/gray_bulldozer_2/1");
@@ -224,8 +224,8 @@ public class Skin : MonoBehaviour
         Transform org = Resources.Load<Transform>("Prefabs/" + turnName);
         turn = Instantiate<Transform>(org);
 
-        string trunkName = transform.name;
-        switch (trunkName)
+        string truckName = transform.name;
+        switch (truckName)
         {
             case "bulldozer":   //推土机
                 turn.parent = transform.Find("Armature/root/bone/gray_bulldozer_2/bone1");
