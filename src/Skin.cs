@@ -13,7 +13,7 @@ public class Skin : MonoBehaviour
     public string tailName = "85";
     string truckName;
 
-    Transform turn;
+    Transform tun;
     Transform lamp;
 
     public enum TrunkState{
@@ -59,14 +59,14 @@ public class Skin : MonoBehaviour
 
     void Start()
     {
-        // The GameObject name picks the skin folder and the lamp and turn mount points, so it must
+        // The GameObject name picks the skin folder and the lamp and tun mount points, so it must
         // match a vehicle case such as "grab".
         truckName = transform.name;
 
         TruckInfo curTruckInfo = GameData.Instance.curTruckInfo;
         ChangeBodyColor(curTruckInfo.bodyColor);
         ChangeWheel(curTruckInfo.wheelNumber, curTruckInfo.wheelStyle);
-        AddTurn(curTruckInfo.tun);
+        AddTun(curTruckInfo.tun);
         AddLamp(curTruckInfo.lamp);
     }
 
@@ -215,82 +215,82 @@ public class Skin : MonoBehaviour
         }
     }
 
-    void AddTurn(string turnName)
+    void AddTun(string tunName)
     {
-        // An empty name means no exhaust, and ShowSmoke then returns early. Unlike lamps, turn
+        // An empty name means no exhaust, and ShowSmoke then returns early. Unlike lamps, tun
         // prefabs load straight from Prefabs/.
-        if (turnName.Length <= 0) return;
+        if (tunName.Length <= 0) return;
 
-        Transform org = Resources.Load<Transform>("Prefabs/" + turnName);
-        turn = Instantiate<Transform>(org);
+        Transform org = Resources.Load<Transform>("Prefabs/" + tunName);
+        tun = Instantiate<Transform>(org);
 
         string truckName = transform.name;
         switch (truckName)
         {
             case "bulldozer":   //推土机
-                turn.parent = transform.Find("Armature/root/bone/gray_bulldozer_2/bone1");
-                turn.localPosition = new Vector3(0.062f, 0.079f, 0);
-                turn.localRotation = Quaternion.Euler(0, 0, -84.343f);
+                tun.parent = transform.Find("Armature/root/bone/gray_bulldozer_2/bone1");
+                tun.localPosition = new Vector3(0.062f, 0.079f, 0);
+                tun.localRotation = Quaternion.Euler(0, 0, -84.343f);
                 break;
             case "dumper":     //自卸卡车
-                turn.parent = transform.Find("Armature/root/bone/gray_dumper_3/2");
-                turn.localPosition = new Vector3(0.144f, 0.037f, 0);
-                turn.localRotation = Quaternion.Euler(0, 0, -93.75201f);
+                tun.parent = transform.Find("Armature/root/bone/gray_dumper_3/2");
+                tun.localPosition = new Vector3(0.144f, 0.037f, 0);
+                tun.localRotation = Quaternion.Euler(0, 0, -93.75201f);
                 break;
             case "excavator":   //挖掘机
-                turn.parent = transform.Find("Armature/root/gray_excavator_5/gray_excavator_6/gray_excavator_3/2");
-                turn.localPosition = new Vector3(0.156f, 0.064f, 0);
-                turn.localRotation = Quaternion.Euler(0, 0, -90.218f);
+                tun.parent = transform.Find("Armature/root/gray_excavator_5/gray_excavator_6/gray_excavator_3/2");
+                tun.localPosition = new Vector3(0.156f, 0.064f, 0);
+                tun.localRotation = Quaternion.Euler(0, 0, -90.218f);
                 break;
             case "forklift":    //叉车
-                turn.parent = transform.Find("Armature/root/bone/gray_forklift_1/2");
-                turn.localPosition = new Vector3(0.144f, 0.037f, 0f);
-                turn.localRotation = Quaternion.Euler(0, 0, -93.75201f);
+                tun.parent = transform.Find("Armature/root/bone/gray_forklift_1/2");
+                tun.localPosition = new Vector3(0.144f, 0.037f, 0f);
+                tun.localRotation = Quaternion.Euler(0, 0, -93.75201f);
                 break;
             case "concrete":    //混凝土
-                turn.parent = transform.Find("Armature/root/gray_concrete_4/gray_concrete_41/1");
-                turn.localPosition = new Vector3(0.152f, 0.122f, 0f);
-                turn.localRotation = Quaternion.Euler(0, 0, -84.343f);
+                tun.parent = transform.Find("Armature/root/gray_concrete_4/gray_concrete_41/1");
+                tun.localPosition = new Vector3(0.152f, 0.122f, 0f);
+                tun.localRotation = Quaternion.Euler(0, 0, -84.343f);
                 break;
             case "grab":        //抓斗
-                turn.parent = transform.Find("Armature/root/gray_grab_4/gray_grab_1/2");
-                turn.localPosition = new Vector3(0.144f, 0.037f, 0f);
-                turn.localRotation = Quaternion.Euler(0, 0, -93.75201f);
+                tun.parent = transform.Find("Armature/root/gray_grab_4/gray_grab_1/2");
+                tun.localPosition = new Vector3(0.144f, 0.037f, 0f);
+                tun.localRotation = Quaternion.Euler(0, 0, -93.75201f);
                 break;
             case "wheel":       //夹轮器
-                turn.parent = transform.Find("Armature/root/bone/gray_wheel_2/2");
-                turn.localPosition = new Vector3(0.144f, 0.037f, 0f);
-                turn.localRotation = Quaternion.Euler(0, 0, -93.75201f);
+                tun.parent = transform.Find("Armature/root/bone/gray_wheel_2/2");
+                tun.localPosition = new Vector3(0.144f, 0.037f, 0f);
+                tun.localRotation = Quaternion.Euler(0, 0, -93.75201f);
                 break;
             case "wrecking":    //破拆机
-                turn.parent = transform.Find("Armature/root/bone/gray_wrecking_7/2");
-                turn.localPosition = new Vector3(0.144f, 0.037f, 0f);
-                turn.localRotation = Quaternion.Euler(0, 0, -93.75201f);
+                tun.parent = transform.Find("Armature/root/bone/gray_wrecking_7/2");
+                tun.localPosition = new Vector3(0.144f, 0.037f, 0f);
+                tun.localRotation = Quaternion.Euler(0, 0, -93.75201f);
                 break;
             case "back": //自走式液压折叠后臂架举升机
-                turn.parent = transform.Find("Armature/root/yellow_back_2/yellow_back_5/tun_a");
-                turn.localPosition = new Vector3(0.162f, 0.013f, 0);
-                turn.localRotation = Quaternion.Euler(0, 0, -120.605f);
+                tun.parent = transform.Find("Armature/root/yellow_back_2/yellow_back_5/tun_a");
+                tun.localPosition = new Vector3(0.162f, 0.013f, 0);
+                tun.localRotation = Quaternion.Euler(0, 0, -120.605f);
                 break;
             case "crane":   //起重机
-                turn.parent = transform.Find("Armature/root/crane_3/gray_crane_1/gray_crane_5/gray_crane_11/2");
-                turn.localPosition = new Vector3(0.09f, 0.09f, 0);
-                turn.localRotation = Quaternion.Euler(0, 0, -84.343f);
+                tun.parent = transform.Find("Armature/root/crane_3/gray_crane_1/gray_crane_5/gray_crane_11/2");
+                tun.localPosition = new Vector3(0.09f, 0.09f, 0);
+                tun.localRotation = Quaternion.Euler(0, 0, -84.343f);
                 break;
             case "driller": // 凿岩机
-                turn.parent = transform.Find("Armature/root/bone/gray_driller_2/2");
-                turn.localPosition = new Vector3(0.127f, 0.079f, 0f);
-                turn.localRotation = Quaternion.Euler(0f, 0f, -95.75201f);
+                tun.parent = transform.Find("Armature/root/bone/gray_driller_2/2");
+                tun.localPosition = new Vector3(0.127f, 0.079f, 0f);
+                tun.localRotation = Quaternion.Euler(0f, 0f, -95.75201f);
                 break;
         }
     }
 
     public void ShowSmoke(){
-        // Smoke needs a "smokeLittle" child under the turn prefab; without one, state changes have
+        // Smoke needs a "smokeLittle" child under the tun prefab; without one, state changes have
         // no visible effect.
-        if (turn == null || turn.Find("smokeLittle") == null) return;
+        if (tun == null || tun.Find("smokeLittle") == null) return;
 
-        Particle2DSystem psNormal = turn.Find("smokeLittle").GetComponent<Particle2DSystem>();
+        Particle2DSystem psNormal = tun.Find("smokeLittle").GetComponent<Particle2DSystem>();
         // eNormal is idle smoke with no sideways drift; eRunning pushes it back along negative x.
         // Uphill raises the cap from 30 to 80 particles, downhill keeps 30 and drifts harder, -800
         // against -500.
