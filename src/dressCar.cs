@@ -17,13 +17,13 @@ public class dressCar : MonoBehaviour {
         {
             texPath = texPath + transform.name + "/";
         }
-        int chiildNum=transform.Find("color").childCount;
-        for (int i = 0; i < chiildNum; i++)
+        int childNum=transform.Find("color").childCount;
+        for (int i = 0; i < childNum; i++)
         {
-            string childCarColor = transform.Find("color").GetChild(i).name;
-            if(childCarColor.Length==1)
+            string childName = transform.Find("color").GetChild(i).name;
+            if(childName.Length==1)
             {
-                colorTex = texPath + colorType + "_" + transform.name + "_" + childCarColor;
+                colorTex = texPath + colorType + "_" + transform.name + "_" + childName;
                 transform.Find("color").GetChild(i).GetComponent<UnityEngine.UI.Image>().sprite = Resources.Load<Sprite>(colorTex);
             }
         }
@@ -36,20 +36,20 @@ public class dressCar : MonoBehaviour {
         {
             return;
         }
-        Sprite sprite_tempwheel;
+        Sprite wheelSprite;
         if(isbigCar)
         {
-            sprite_tempwheel = Resources.Load<Sprite>("Image/ChooseCar/big/wheel_" + wheelType);
+            wheelSprite = Resources.Load<Sprite>("Image/ChooseCar/big/wheel_" + wheelType);
         }
         else
         {
-            sprite_tempwheel = Resources.Load<Sprite>("Image/ChooseCar/small/wheel_" + wheelType);
+            wheelSprite = Resources.Load<Sprite>("Image/ChooseCar/small/wheel_" + wheelType);
         }
 
         int wheelNum =transform.Find("wheel").childCount;
         for(int i=0;i<wheelNum;i++)
         {
-            transform.Find("wheel").GetChild(i).GetComponent<UnityEngine.UI.Image>().sprite = sprite_tempwheel;
+            transform.Find("wheel").GetChild(i).GetComponent<UnityEngine.UI.Image>().sprite = wheelSprite;
         }
     }
 
