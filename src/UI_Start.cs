@@ -69,17 +69,17 @@ public class UI_Start : MonoBehaviour
     /// Both handlers are removed before the gate is destroyed, so it holds no reference back to
     /// this menu.
     /// </summary>
-    void OnParentArgee()
+    void OnParentAgree()
     {
         OpenWebPage.instance.OpenEvaluationAppstore();
-        parentalgate.onParentAgree -= OnParentArgee;
-        parentalgate.onParentNotAgree -= OnParentNotArgee;
+        parentalgate.onParentAgree -= OnParentAgree;
+        parentalgate.onParentNotAgree -= OnParentNotAgree;
         Destroy(parentalgate.gameObject);
     }
-    void OnParentNotArgee()
+    void OnParentNotAgree()
     {
-        parentalgate.onParentAgree -= OnParentArgee;
-        parentalgate.onParentNotAgree -= OnParentNotArgee;
+        parentalgate.onParentAgree -= OnParentAgree;
+        parentalgate.onParentNotAgree -= OnParentNotAgree;
         Destroy(parentalgate.gameObject);
     }
 
