@@ -13,9 +13,9 @@ public class maskCollider : MonoBehaviour
         {
             // The fade starts from the current alpha, so a stroke during a running fade reads a
             // value partway through and ends a little higher.
-            float nextAlpha = GetComponent<UnityEngine.UI.Image>().color.a;
+            float currentAlpha = GetComponent<UnityEngine.UI.Image>().color.a;
             brushNum++;
-            GetComponent<UnityEngine.UI.Image>().DOFade(nextAlpha - 0.49f, 0.5f);
+            GetComponent<UnityEngine.UI.Image>().DOFade(currentAlpha - 0.49f, 0.5f);
         }
     }
 }
