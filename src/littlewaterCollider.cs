@@ -10,7 +10,7 @@ public class littlewaterCollider : MonoBehaviour
     /// true means the drop is hidden or wiped, false means the spray has made it visible. It starts
     /// true, so the rag does nothing until the spray has run.
     /// </summary>
-    private bool isfirstC = true;
+    private bool isHidden = true;
     // Start is called before the first frame update
     void Start()
     {
@@ -25,9 +25,9 @@ public class littlewaterCollider : MonoBehaviour
     {
         if (collision.transform.name == "rag")
         {
-            if (!isfirstC)
+            if (!isHidden)
             {
-                isfirstC = true;
+                isHidden = true;
                 // The object is deactivated only after the fade, so it cannot trigger again and
                 // count twice.
                 transform.GetComponent<UnityEngine.UI.Image>().DOFade(0, 0.5f).OnComplete(() =>
@@ -39,9 +39,9 @@ public class littlewaterCollider : MonoBehaviour
         }
         else if (collision.transform.name == "spray")
         {
-            if (isfirstC)
+            if (isHidden)
             {
-                isfirstC = false;
+                isHidden = false;
                 transform.GetComponent<UnityEngine.UI.Image>().DOFade(1, 0.5f);
                 gameC.waterNum++;
             }
