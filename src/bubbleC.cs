@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class bubbleC : MonoBehaviour
 {
-  private bool isCollider;
+  private bool isFoamed;
   private UI_cleancar gameC;
 
   void Start()
@@ -23,9 +23,9 @@ public class bubbleC : MonoBehaviour
     {
       // The flag keeps each spot counted once, so bubbleNum matches the number of spots currently
       // shown.
-      if (isCollider==false)
+      if (isFoamed==false)
       {
-        isCollider = true;
+        isFoamed = true;
 
         transform.GetComponent<Image>().DOFade(1, 0.5f);
 
@@ -34,9 +34,9 @@ public class bubbleC : MonoBehaviour
     }
     else if (collision.transform.parent.name == "spray")
     {
-        if (isCollider==true)
+        if (isFoamed==true)
         {
-          isCollider = false;
+          isFoamed = false;
 
           transform.GetComponent<Image>().DOFade(0, 0.5f);
 
